@@ -6,6 +6,8 @@ using UnityEngine;
 
 namespace BelmeZa
 {
+	using Debug = UnityEngine.Debug;
+
 	public class UnityDebugAppender : AppenderSkeleton
 	{
 		private static readonly ushort mMaxLength = 12288;

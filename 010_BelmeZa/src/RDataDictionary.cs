@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using AllalorTools;
-using Debug = global::Debug;
 
 namespace BelmeZa
 {

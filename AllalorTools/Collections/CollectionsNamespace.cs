@@ -1,0 +1,8 @@
+// The namespace AllalorTools.Collections: 001 ScreenManager imports it but uses nothing from it,
+// and a using directive needs the namespace to exist, so this empty type declares it.
+namespace AllalorTools.Collections
+{
+    internal static class CollectionsNamespace
+    {
+    }
+}

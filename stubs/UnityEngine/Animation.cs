@@ -1,0 +1,7 @@
+// Stand-in for Unity's legacy Animation component.
+namespace UnityEngine
+{
+    public class Animation : Behaviour
+    {
+    }
+}

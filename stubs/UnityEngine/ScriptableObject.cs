@@ -1,0 +1,36 @@
+// Stand-in for Unity's ScriptableObject and TextAsset: data assets, made in code or read from Resources/.
+using System;
+using System.Text;
+
+namespace UnityEngine
+{
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject
+        {
+            return (T)CreateInstance(typeof(T));
+        }
+
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            ScriptableObject instance = (ScriptableObject)Activator.CreateInstance(type, true);
+            Engine.SendMessage(instance, "Awake");
+            Engine.SendMessage(instance, "OnEnable");
+            return instance;
+        }
+    }
+
+    public class TextAsset : Object
+    {
+        internal byte[] m_Bytes = new byte[0];
+
+        public byte[] bytes { get { return m_Bytes; } }
+
+        public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
+
+        public override string ToString()
+        {
+            return text;
+        }
+    }
+}
