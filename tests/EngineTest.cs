@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -19,7 +20,21 @@ public abstract class EngineTest : IDisposable
         m_DataPath = Path.Combine(Path.GetTempPath(), "belmeza-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(m_DataPath);
         Host.PersistentDataPath = m_DataPath;
+        ResetGameStatics();
         UnityEngine.Debug.messageLogged += OnLog;
+    }
+
+    /// <summary>
+    /// The game's static state outlives the engine's reset (in Unity a new play session reloads it):
+    /// the registered RData loaders and the RData cache.
+    /// </summary>
+    static void ResetGameStatics()
+    {
+        Type data = typeof(BelmeZa.Data);
+        data.GetField("s_DataLoader", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        data.GetField("s_TempLoader", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        object instances = typeof(BelmeZa.RDataDictionary).GetField("m_RDataInstances", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        ((System.Collections.IDictionary)instances).Clear();
     }
 
     void OnLog(LogType a_Type, string a_Message)
