@@ -36,6 +36,9 @@ public static class Program
     /// <summary>The boot scene: the managers on their GameObjects with their inspector fields.</summary>
     static void BuildBootScene()
     {
+        GameObject managers = new GameObject("Managers");
+        UnityEngine.Object.DontDestroyOnLoad(managers);
+        managers.AddComponent<BelmeZa.ProfileManager>();
     }
 
     static bool HandleLine(string a_Line)

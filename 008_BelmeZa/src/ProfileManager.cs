@@ -13,7 +13,7 @@ public class ProfileManager : UnityBehaviour
 	#region DataMembers
 
 	/// <summary>
-	/// Folder name added after persistentDataPath when the profile list scans for user folders.
+	/// Placeholder for the current user's folder in user file paths (SaveMethodGlobal.SetPathUser).
 	/// </summary>
 	public const string m_RepertoryUser = "@CurUser";
 	public const string m_ExtensionCopySave = "CopySave";
@@ -256,8 +256,6 @@ public class ProfileManager : UnityBehaviour
                 m_CurrentUser = string.Empty;
             }
 
-			// The folder is looked for under m_PersistentUser ("/User/"), while LoadProfileList
-			// scans persistentDataPath + "@CurUser".
 			if (AllalorTools.IO.Directory.Exists(m_PersistentUser + a_ProfileName))
 			{
 				AllalorTools.IO.Directory.Delete(m_PersistentUser + a_ProfileName, true);
@@ -296,10 +294,10 @@ public class ProfileManager : UnityBehaviour
 		if (!Application.isWebPlayer)
 		{
 			// For now check my player and browser
-			if (AllalorTools.IO.Directory.Exists(Application.persistentDataPath + m_RepertoryUser))
+			if (AllalorTools.IO.Directory.Exists(m_PersistentUser))
 			{
 				// Get directories
-				string[] dir = AllalorTools.IO.Directory.GetDirectories(Application.persistentDataPath + m_RepertoryUser);
+				string[] dir = AllalorTools.IO.Directory.GetDirectories(m_PersistentUser);
 
 				//Add a profile if not existing
 				foreach (string users in dir)

@@ -117,16 +117,26 @@ namespace BelmeZa
             {
                 using (MemoryStream decryptedStream = new MemoryStream())
                 {
-                    // The file must be decrypted and read in full before one entry can be
-                    // replaced, because the whole dictionary is re-encrypted as one blob.
-                    EncryptData.Decrypt(m_FStream, decryptedStream);
-
-                    using (BinaryReader br = new BinaryReader(decryptedStream))
+                    try
                     {
-                        OptzSerializer<Dictionary<string, byte[]>, string, byte[]>.Read(br, ref data);
-                    }
+                        // The file must be decrypted and read in full before one entry can be
+                        // replaced, because the whole dictionary is re-encrypted as one blob.
+                        EncryptData.Decrypt(m_FStream, decryptedStream);
 
-                    m_FStream.Close();
+                        using (BinaryReader br = new BinaryReader(decryptedStream))
+                        {
+                            OptzSerializer<Dictionary<string, byte[]>, string, byte[]>.Read(br, ref data);
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        UnityEngine.Debug.LogError("Some data can't be read in file : " + Path.GetFileNameWithoutExtension(a_Path) + " Exception : " + e);
+                        return false;
+                    }
+                    finally
+                    {
+                        m_FStream.Close();
+                    }
                 }
             }
 
@@ -368,18 +378,17 @@ namespace BelmeZa
 
         #region Save
         /// <summary>
-        /// Refreshes the backup copy, but only when one already exists; the first save never
-        /// creates it.
+        /// Refreshes the backup copy from the previous save, when there is one.
         /// </summary>
         protected void SaveFileCheck(string a_Path, Dictionary<string, byte[]> a_DicToSave)
         {
             // Save copy
             string curPath = Path.GetDirectoryName(a_Path) + "/" + Path.GetFileNameWithoutExtension(a_Path) + "CopySave" + ProfileManager.Instance.m_ExtensionFile;
-            if (AllalorTools.IO.File.Exists(curPath))
+            if (AllalorTools.IO.File.Exists(a_Path))
             {
                 AllalorTools.IO.File.Delete(curPath);
                 // The copy is taken before WriteFile truncates the main file, so it holds the
-                // previous save. Copy throws if a_Path is missing while the copy exists.
+                // previous save.
                 AllalorTools.IO.File.Copy(a_Path, curPath, false);
             }
 

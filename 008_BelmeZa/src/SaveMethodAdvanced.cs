@@ -95,9 +95,8 @@ namespace BelmeZa
 		/// <param name="a_InfoRegistration">Manager 's callback association.</param>
 		public void Unregister(RegisteredDataFile a_InfoRegistration)
 		{
-			// m_File already holds the suffix when this instance was given to Register, so the
-			// suffix ends up in the name twice and no key matches.
-			Unregister(a_InfoRegistration.m_Path, a_InfoRegistration.m_File, a_InfoRegistration.m_ManagerId, a_InfoRegistration.m_UserFolder);
+			// m_File already holds the suffix Register added, so the key is m_Path + m_File as is.
+			UnregisterDic(a_InfoRegistration.m_UserFolder ? m_DicDatasUser : m_DicDatasGlobal, a_InfoRegistration.m_Path+a_InfoRegistration.m_File, a_InfoRegistration.m_ManagerId);
 		}
 		#endregion
 		
