@@ -38,6 +38,7 @@ public static class Program
     {
         GameObject managers = new GameObject("Managers");
         UnityEngine.Object.DontDestroyOnLoad(managers);
+        managers.AddComponent<BelmeZa.ProfileManager>();
         managers.AddComponent<BelmeZa.PoolManager>();
     }
 

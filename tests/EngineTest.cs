@@ -26,15 +26,18 @@ public abstract class EngineTest : IDisposable
 
     /// <summary>
     /// The game's static state outlives the engine's reset (in Unity a new play session reloads it):
-    /// the registered RData loaders and the RData cache.
+    /// the registered RData loaders, the RData cache and the save system.
     /// </summary>
-    static void ResetGameStatics()
+    protected static void ResetGameStatics()
     {
         Type data = typeof(BelmeZa.Data);
         data.GetField("s_DataLoader", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         data.GetField("s_TempLoader", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         object instances = typeof(BelmeZa.RDataDictionary).GetField("m_RDataInstances", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
         ((System.Collections.IDictionary)instances).Clear();
+        foreach (string field in new[] { "m_Instance", "m_SaveMethodQuick", "m_SaveMethodAdvanced" })
+            typeof(BelmeZa.ProfileManager).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        BelmeZa.SaveMethodGlobal.ReadWriteInstance = null;
     }
 
     void OnLog(LogType a_Type, string a_Message)
