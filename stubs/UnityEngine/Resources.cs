@@ -29,6 +29,7 @@ namespace UnityEngine
                 text.name = Path.GetFileName(path);
                 text.m_Bytes = File.ReadAllBytes(File.Exists(file + ".bytes") ? file + ".bytes" : file + ".txt");
                 loaded = text;
+                s_Assets.Add(text);
             }
             else
                 return null;
