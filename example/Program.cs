@@ -3,7 +3,9 @@
 // typed line is a user's action ("press <button>", "key <KeyCode>"), followed by frames and a print.
 using System;
 using System.IO;
+using BelmeZa;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 public static class Program
 {
@@ -36,6 +38,22 @@ public static class Program
     /// <summary>The boot scene: the managers on their GameObjects with their inspector fields.</summary>
     static void BuildBootScene()
     {
+        // The screen manager is kept across levels: a later load of Boot finds it.
+        if (ScreenManager.IsInstantiate)
+            return;
+        GameObject screens = new GameObject("ScreenManager");
+        screens.SetActive(false);
+        NGUIScreenManager screenManager = screens.AddComponent<NGUIScreenManager>();
+        screenManager.m_MainLayer = new ScreenManager.Layer(1);
+        screenManager.m_LoadingLayer = new ScreenManager.Layer(3);
+        screenManager.m_TransitionLayer = new ScreenManager.Layer(4);
+        screenManager.m_UseDefaultTransition = true;
+        screenManager.m_DefaultTransitionScreen = GameEnums.SCREEN.WHITE_FADE.ToRData();
+        screenManager.m_DefaultScreenScene = new RData("", BOOT_LEVEL, typeof(Object));
+        Object.DontDestroyOnLoad(screens);
+        ScreenManager.GetEditorLogLevel = () => ScreenManager.LogLevel.WARN;
+        screens.SetActive(true);
+        screenManager.ChangeScreen(GameEnums.SCREEN.TITLE_SCREEN.ToRData());
     }
 
     static bool HandleLine(string a_Line)
@@ -49,6 +67,14 @@ public static class Program
             Host.PressKey(key);
             return true;
         }
+        if (words.Length == 2 && words[0] == "press")
+        {
+            GameObject button = GameObject.Find(words[1]);
+            if (button == null)
+                return false;
+            Console.WriteLine(UICamera.Click(button) ? "pressed " + words[1] : words[1] + ": no input");
+            return true;
+        }
         return false;
     }
 
@@ -56,6 +82,18 @@ public static class Program
     static void PrintScreen()
     {
         Console.WriteLine("=== " + Application.loadedLevelName + " ===");
-        Console.WriteLine("(nothing on screen)");
+        bool any = false;
+        if (ScreenManager.IsInstantiate)
+            foreach (Transform layer in ScreenManager.Instance.transform)
+                foreach (Transform screen in layer)
+                {
+                    UICamera ui = screen.GetComponentInChildren<UICamera>();
+                    string state = ui == null ? "" : !ui.GetComponent<Camera>().enabled ? " (hidden)" : ui.AllowInputs ? " (input)" : " (no input)";
+                    string buttons = string.Join(", ", Array.ConvertAll(screen.GetComponentsInChildren<Collider>(), c => c.name));
+                    Console.WriteLine(layer.name + ": " + screen.name + state + (buttons.Length > 0 ? "  buttons: " + buttons : ""));
+                    any = true;
+                }
+        if (!any)
+            Console.WriteLine("(nothing on screen)");
     }
 }

@@ -1024,6 +1024,8 @@ using UnityEngine;
         /// </summary>
         private void InsertScreen(ScreenInfos aScreen) {
             int position = GetInsertPosition(aScreen.m_Priority, aScreen.m_Layer);
+            // The HideScreen, RemoveCamera and ContainsScreen lookups use m_DefaultLayer.
+            aScreen.m_UIScreen.m_DefaultLayer = aScreen.m_Layer;
 
             m_CurrentScreens[aScreen.m_Layer.m_LayerID].Insert(position, aScreen);
             if (aScreen.m_RData != null) {
@@ -1038,9 +1040,9 @@ using UnityEngine;
                 aScreen.m_UIScreen.transform.parent = m_LayerObjects[aScreen.m_Layer.m_LayerID];
             }
 
-            // A screen placed under a hidden screen is hidden as well, since a HideOther screen
-            // above it already covers that part of the stack.
-            if (position < m_CurrentScreens[aScreen.m_Layer.m_LayerID].Count - 1 && m_CurrentScreens[aScreen.m_Layer.m_LayerID][position + 1].m_IsHidden) {
+            // A screen placed under a hidden or a HideOther screen is hidden as well, since a
+            // HideOther screen above it already covers that part of the stack.
+            if (position < m_CurrentScreens[aScreen.m_Layer.m_LayerID].Count - 1 && (m_CurrentScreens[aScreen.m_Layer.m_LayerID][position + 1].m_IsHidden || m_CurrentScreens[aScreen.m_Layer.m_LayerID][position + 1].m_HideOther)) {
                 aScreen.m_IsHidden = true;
                 SetCameraEnabled(aScreen, false);
             }
@@ -1489,8 +1491,9 @@ using UnityEngine;
                     ChangeScreenInput(m_CurrentScreens[a_Layer.m_LayerID][a_InsertPosition - 1], false);
                 }
 
+                // On an input-on-top-only layer a screen inserted below the top gets none.
                 if (a_Screen.m_UIScreen) {
-                    ChangeScreenInput(a_Screen, true);
+                    ChangeScreenInput(a_Screen, !m_Layer[layerIndex].m_InputOnTopOnly || a_InsertPosition == m_CurrentScreens[a_Layer.m_LayerID].Count - 1);
                 }
             } else {
                 if (a_Screen.m_UIScreen) {
@@ -1567,8 +1570,23 @@ using UnityEngine;
         private bool m_IsInScreenSystem = true;
 
         private void DebugLog(LogLevel aLevel, string a_Message) {
+            DebugLog(aLevel, a_Message, null);
         }
+        /// <summary>
+        /// Writes the message at its level when that level is at or above GetEditorLogLevel(), or
+        /// always when GetEditorLogLevel is not set.
+        /// </summary>
         private void DebugLog(LogLevel aLevel, string a_Message, UnityEngine.Object obj) {
+            if (GetEditorLogLevel != null && aLevel < GetEditorLogLevel()) {
+                return;
+            }
+            if (aLevel == LogLevel.ERROR) {
+                Debug.LogError(a_Message, obj);
+            } else if (aLevel == LogLevel.WARN) {
+                Debug.LogWarning(a_Message, obj);
+            } else {
+                Debug.Log(a_Message, obj);
+            }
         }
 
         #endregion

@@ -343,6 +343,8 @@ namespace UnityEngine
                     break;
             }
             if (found == null)
+                LoadReferencedAssemblies();
+            if (found == null)
                 foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
                 {
                     if (assembly.IsDynamic)
@@ -357,6 +359,14 @@ namespace UnityEngine
             if (found != null)
                 s_Types[a_Name] = found;
             return found;
+        }
+
+        /// <summary>Loads what the loaded assemblies reference: the plug-ins' types load lazily.</summary>
+        static void LoadReferencedAssemblies()
+        {
+            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+                foreach (AssemblyName reference in assembly.GetReferencedAssemblies())
+                    try { Assembly.Load(reference); } catch (Exception) { }
         }
         #endregion
 
@@ -374,6 +384,7 @@ namespace UnityEngine
             foreach (Coroutine c in s_Coroutines.ToArray())
                 if (!c.m_Done && c.IsReady)
                     c.Step();
+            Animation.Sample(Time.deltaTime);
             foreach (MonoBehaviour mono in LiveBehaviours())
                 if (mono.m_Started && mono.isActiveAndEnabled && !mono.m_Destroyed)
                     SendMessage(mono, "LateUpdate");
