@@ -59,6 +59,16 @@ namespace OptimizedSerialization
                 a_List.Add(items[i]);
             }
         }
+
+        public static void Write(BinaryWriter a_Writer, TList a_List)
+        {
+            int count = a_List == null ? 0 : a_List.Count;
+            OptzFormat.WriteCount(a_Writer, count);
+            for (int i = 0; i < count; i++)
+            {
+                OptzSerializerClass<T>.Write(a_Writer, a_List[i]);
+            }
+        }
     }
 
     /// <summary>

@@ -39,6 +39,9 @@ public static class Program
         GameObject managers = new GameObject("Managers");
         UnityEngine.Object.DontDestroyOnLoad(managers);
         managers.AddComponent<BelmeZa.ProfileManager>();
+        BelmeZa.ResourcesLoader loader = managers.AddComponent<BelmeZa.ResourcesLoader>();
+        loader.m_DefaultSettings = new BelmeZa.RData("14ae5d5a74468c91624fa3ee6e5c46d6");
+        loader.LoadConfig();
         managers.AddComponent<BelmeZa.PoolManager>();
     }
 

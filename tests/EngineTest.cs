@@ -26,7 +26,7 @@ public abstract class EngineTest : IDisposable
 
     /// <summary>
     /// The game's static state outlives the engine's reset (in Unity a new play session reloads it):
-    /// the registered RData loaders, the RData cache and the save system.
+    /// the registered RData loaders, the RData cache and table, the save system and the ResourcesLoader's.
     /// </summary>
     protected static void ResetGameStatics()
     {
@@ -38,6 +38,9 @@ public abstract class EngineTest : IDisposable
         foreach (string field in new[] { "m_Instance", "m_SaveMethodQuick", "m_SaveMethodAdvanced" })
             typeof(BelmeZa.ProfileManager).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         BelmeZa.SaveMethodGlobal.ReadWriteInstance = null;
+        foreach (FieldInfo field in typeof(BelmeZa.ResourcesLoader).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+            field.SetValue(null, null);
+        typeof(BelmeZa.RDataDictionary).GetMethod("LoadDictionary", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
     }
 
     void OnLog(LogType a_Type, string a_Message)

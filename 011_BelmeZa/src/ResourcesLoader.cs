@@ -141,7 +141,7 @@ namespace BelmeZa
 			ProfileManager.InstanceQuick.Register 	(this.GetType().Name,
 		                                             BundleLoad,
 		                                             BundleSave,
-		                                             BundleReset);
+		                                             BundleReset, 0, false);
 		}
 
 		/// <summary>
@@ -354,7 +354,7 @@ namespace BelmeZa
 		/// </summary>
 		public void LoadConfig ()
 		{
-			ProfileManager.InstanceQuick.LoadDataFromFile(this.GetType().Name);
+			ProfileManager.InstanceQuick.LoadDataFromFile(this.GetType().Name, false);
 		}
 		#region Public Function
 		/// <summary>
@@ -828,6 +828,8 @@ namespace BelmeZa
 			
 			foreach(string key in m_BundlesInfoToRemove)
 			{
+				// the file is saved under the bundle's path, not its key
+				string fName = m_BundlesInfo[key].m_Path.Replace("/","_");
 				m_BundlesInfo.Remove(key);
 				
 				if(m_ResourcesInfos.ContainsValue(key))
@@ -849,12 +851,12 @@ namespace BelmeZa
 				}
 				
 				// delete the file
-				string outputPath = m_DirectoryOutput+"/"+key;
+				string outputPath = m_DirectoryOutput+"/"+fName;
 				#if UNITY_IPHONE && !UNITY_EDITOR
 					outputPath = FileNameHackUtils.iPhoneHack(outputPath);
 				#endif
 				m_FileWriter.Delete(outputPath);
-				string toDelete = key.Replace(".assetbundle",".unity3d");
+				string toDelete = fName.Replace(".assetbundle",".unity3d");
 				outputPath = m_DirectoryOutput+"/"+toDelete;
 				#if UNITY_IPHONE && !UNITY_EDITOR
 					outputPath = FileNameHackUtils.iPhoneHack(outputPath);
@@ -877,7 +879,7 @@ namespace BelmeZa
 			
 			m_BundleVersion = m_BundleVersionToUpdate;
 			// Save internal data on disk
-			ProfileManager.InstanceQuick.SaveDataToFile(this.GetType().Name);
+			ProfileManager.InstanceQuick.SaveDataToFile(this.GetType().Name, false);
 		}
 		
 		/// <summary>
@@ -891,6 +893,12 @@ namespace BelmeZa
 			
 			foreach(KeyValuePair<string,BundleInfos> key in m_BundlesInfo)
 			{
+				// a streamed scene holds no IGLOO_CONFIG: its bundle lists its level
+				if(key.Key.EndsWith("_StreamedScene"))
+				{
+					continue;
+				}
+				
 				WWW www = OpenBundle(key.Key,key.Value.m_Version);
 				yield return www;
 				

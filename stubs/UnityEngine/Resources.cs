@@ -38,11 +38,16 @@ namespace UnityEngine
 
         public static Object Load(string path, Type systemTypeInstance)
         {
-            Object loaded = Load(path);
-            if (loaded == null || systemTypeInstance == null || systemTypeInstance.IsInstanceOfType(loaded))
-                return loaded;
-            if (loaded is GameObject && typeof(Component).IsAssignableFrom(systemTypeInstance))
-                return ((GameObject)loaded).GetComponent(systemTypeInstance);
+            return OfType(Load(path), systemTypeInstance);
+        }
+
+        /// <summary>The loaded asset as that type: itself, its GameObject's component, or null.</summary>
+        internal static Object OfType(Object a_Loaded, Type a_Type)
+        {
+            if (a_Loaded == null || a_Type == null || a_Type.IsInstanceOfType(a_Loaded))
+                return a_Loaded;
+            if (a_Loaded is GameObject && typeof(Component).IsAssignableFrom(a_Type))
+                return ((GameObject)a_Loaded).GetComponent(a_Type);
             return null;
         }
 
