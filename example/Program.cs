@@ -4,6 +4,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using BelmeZa;
 
 public static class Program
 {
@@ -36,6 +37,10 @@ public static class Program
     /// <summary>The boot scene: the managers on their GameObjects with their inspector fields.</summary>
     static void BuildBootScene()
     {
+        new GameObject("ApplicationManager").AddComponent<ApplicationManager>();
+        CustomAudioManager audio = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Audio/AudioManager"))).GetComponent<CustomAudioManager>();
+        UnityEngine.Object.DontDestroyOnLoad(audio);
+        audio.LoadSoundcontroller(RData.FromPath("Audio/MusicBank", typeof(GameObject)), a_Bank => audio.PlayMusic(), false, RData.FromPath("Audio/SFXBank", typeof(GameObject)));
     }
 
     static bool HandleLine(string a_Line)
@@ -57,5 +62,8 @@ public static class Program
     {
         Console.WriteLine("=== " + Application.loadedLevelName + " ===");
         Console.WriteLine("(nothing on screen)");
+        foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)))
+            if (source.isPlaying)
+                Console.WriteLine("Playing: " + source.clip.name + " (" + source.volume + ")");
     }
 }

@@ -88,6 +88,13 @@ namespace BelmeZa
         {
             base.StopAllCoroutines();
 
+            // A duplicate left Awake before its dictionaries were made: nothing to clear.
+            if (m_DicAudioController == null)
+            {
+                base.OnDestroy();
+                return;
+            }
+
             // Delete Item in Category
             foreach(string cat in m_Category)
             {
@@ -332,7 +339,7 @@ namespace BelmeZa
                     // GetController, so both shapes are handled when removing it.
                     if (Reflection.TypeIsSubclassOf(a_Dictionnary[a_Bank].GetType(), typeof(MonoBehaviour)))
                     {
-                        m_DicAudioCatSort[l_Cat].Remove(((MonoBehaviour)a_Dictionnary[a_Bank]).gameObject);
+                        m_DicAudioCatSort[l_Cat].Remove(a_Dictionnary[a_Bank]);
                     }
                     else if (a_Dictionnary[a_Bank].GetType() == typeof(GameObject))
                     {
