@@ -61,6 +61,10 @@ public static class Program
         ScreenManager.GetEditorLogLevel = () => ScreenManager.LogLevel.WARN;
         screens.SetActive(true);
         screenManager.ChangeScreen(GameEnums.SCREEN.TITLE_SCREEN.ToRData());
+        new GameObject("ApplicationManager").AddComponent<ApplicationManager>();
+        CustomAudioManager audio = ((GameObject)Object.Instantiate(Resources.Load("Audio/AudioManager"))).GetComponent<CustomAudioManager>();
+        Object.DontDestroyOnLoad(audio);
+        audio.LoadSoundcontroller(RData.FromPath("Audio/MusicBank", typeof(GameObject)), a_Bank => audio.PlayMusic(), false, RData.FromPath("Audio/SFXBank", typeof(GameObject)));
     }
 
     static bool HandleLine(string a_Line)
@@ -102,5 +106,8 @@ public static class Program
                 }
         if (!any)
             Console.WriteLine("(nothing on screen)");
+        foreach (AudioSource source in Object.FindObjectsOfType(typeof(AudioSource)))
+            if (source.isPlaying)
+                Console.WriteLine("Playing: " + source.clip.name + " (" + source.volume + ")");
     }
 }

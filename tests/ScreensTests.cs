@@ -24,9 +24,6 @@ public class ScreensTests : EngineTest
 
 	public ScreensTests()
 	{
-		// The game's statics outlive the engine reset: the hidden loader and the RData cache.
-		typeof(Data).GetField("s_TempLoader", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		((IDictionary)typeof(RDataDictionary).GetField("m_RDataInstances", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		Host.StartLevel("Boot");
 		GameObject go = new GameObject("ScreenManager");
 		go.SetActive(false);
