@@ -32,6 +32,13 @@ namespace OptimizedSerialization
             m_Writer(a_Writer, a_Value);
         }
 
+        internal static T ReadOne(BinaryReader a_Reader)
+        {
+            T value = default(T);
+            Read(a_Reader, ref value);
+            return value;
+        }
+
         private static NotSupportedException NotSupported()
         {
             return new NotSupportedException("[OptimizedSerialization] OptzSerializer cannot serialize " + typeof(T) + ".");
@@ -46,34 +53,12 @@ namespace OptimizedSerialization
     {
         public static void Read(BinaryReader a_Reader, ref TList a_List)
         {
-            int count = OptzFormat.ReadCount(a_Reader);
-            List<T> items = new List<T>();
-            for (int i = 0; i < count; i++)
-            {
-                T item = default(T);
-                OptzSerializer<T>.Read(a_Reader, ref item);
-                items.Add(item);
-            }
-
-            if (a_List == null)
-            {
-                a_List = new TList();
-            }
-            a_List.Clear();
-            for (int i = 0; i < items.Count; i++)
-            {
-                a_List.Add(items[i]);
-            }
+            OptzCollections.ReadList(a_Reader, ref a_List, OptzSerializer<T>.ReadOne);
         }
 
         public static void Write(BinaryWriter a_Writer, TList a_List)
         {
-            int count = a_List == null ? 0 : a_List.Count;
-            OptzFormat.WriteCount(a_Writer, count);
-            for (int i = 0; i < count; i++)
-            {
-                OptzSerializer<T>.Write(a_Writer, a_List[i]);
-            }
+            OptzCollections.WriteList(a_Writer, a_List, OptzSerializer<T>.Write);
         }
     }
 
@@ -85,20 +70,71 @@ namespace OptimizedSerialization
     {
         public static void Read(BinaryReader a_Reader, ref TDict a_Dictionary)
         {
+            OptzCollections.ReadDictionary(a_Reader, ref a_Dictionary, OptzSerializer<K>.ReadOne, OptzSerializer<V>.ReadOne);
+        }
+
+        public static void Write(BinaryWriter a_Writer, TDict a_Dictionary)
+        {
+            OptzCollections.WriteDictionary(a_Writer, a_Dictionary, OptzSerializer<K>.Write, OptzSerializer<V>.Write);
+        }
+    }
+
+    /// <summary>
+    /// The lists and dictionaries of every serializer, given how one item is read and written:
+    /// the items are first read apart, then put in the caller's collection.
+    /// </summary>
+    internal static class OptzCollections
+    {
+        public static void ReadList<TList, T>(BinaryReader a_Reader, ref TList a_List, Func<BinaryReader, T> a_ReadItem) where TList : IList<T>, new()
+        {
+            int count = OptzFormat.ReadCount(a_Reader);
+            List<T> items = new List<T>();
+            for (int i = 0; i < count; i++)
+            {
+                items.Add(a_ReadItem(a_Reader));
+            }
+            if (a_List == null)
+            {
+                a_List = new TList();
+            }
+            a_List.Clear();
+            foreach (T item in items)
+            {
+                a_List.Add(item);
+            }
+        }
+
+        public static void WriteList<T>(BinaryWriter a_Writer, IList<T> a_List, Action<BinaryWriter, T> a_WriteItem)
+        {
+            int count = a_List == null ? 0 : a_List.Count;
+            OptzFormat.WriteCount(a_Writer, count);
+            for (int i = 0; i < count; i++)
+            {
+                a_WriteItem(a_Writer, a_List[i]);
+            }
+        }
+
+        public static void ReadDictionary<TDict, K, V>(BinaryReader a_Reader, ref TDict a_Dictionary, Func<BinaryReader, K> a_ReadKey, Func<BinaryReader, V> a_ReadValue) where TDict : IDictionary<K, V>, new()
+        {
             int count = OptzFormat.ReadCount(a_Reader);
             Dictionary<K, V> items = new Dictionary<K, V>();
             for (int i = 0; i < count; i++)
             {
-                K key = default(K);
-                V value = default(V);
-                OptzSerializer<K>.Read(a_Reader, ref key);
-                OptzSerializer<V>.Read(a_Reader, ref value);
-                OptzDictionaryFill.Add(items, key, value);
+                K key = a_ReadKey(a_Reader);
+                items.Add(key, a_ReadValue(a_Reader));
             }
-            OptzDictionaryFill.Replace(ref a_Dictionary, items);
+            if (a_Dictionary == null)
+            {
+                a_Dictionary = new TDict();
+            }
+            a_Dictionary.Clear();
+            foreach (KeyValuePair<K, V> pair in items)
+            {
+                a_Dictionary.Add(pair.Key, pair.Value);
+            }
         }
 
-        public static void Write(BinaryWriter a_Writer, TDict a_Dictionary)
+        public static void WriteDictionary<K, V>(BinaryWriter a_Writer, IDictionary<K, V> a_Dictionary, Action<BinaryWriter, K> a_WriteKey, Action<BinaryWriter, V> a_WriteValue)
         {
             OptzFormat.WriteCount(a_Writer, a_Dictionary == null ? 0 : a_Dictionary.Count);
             if (a_Dictionary == null)
@@ -107,41 +143,8 @@ namespace OptimizedSerialization
             }
             foreach (KeyValuePair<K, V> pair in a_Dictionary)
             {
-                OptzSerializer<K>.Write(a_Writer, pair.Key);
-                OptzSerializer<V>.Write(a_Writer, pair.Value);
-            }
-        }
-    }
-
-    /// <summary>
-    /// The end of every dictionary Read: pairs are first read apart, then put in the caller's
-    /// dictionary.
-    /// </summary>
-    internal static class OptzDictionaryFill
-    {
-        public static void Add<K, V>(Dictionary<K, V> a_Items, K a_Key, V a_Value)
-        {
-            if (a_Key == null)
-            {
-                throw new InvalidDataException("[OptimizedSerialization] A dictionary key in the stream is null.");
-            }
-            if (a_Items.ContainsKey(a_Key))
-            {
-                throw new InvalidDataException("[OptimizedSerialization] A dictionary key is twice in the stream: " + a_Key);
-            }
-            a_Items.Add(a_Key, a_Value);
-        }
-
-        public static void Replace<TDict, K, V>(ref TDict a_Dictionary, Dictionary<K, V> a_Items) where TDict : IDictionary<K, V>, new()
-        {
-            if (a_Dictionary == null)
-            {
-                a_Dictionary = new TDict();
-            }
-            a_Dictionary.Clear();
-            foreach (KeyValuePair<K, V> pair in a_Items)
-            {
-                a_Dictionary.Add(pair.Key, pair.Value);
+                a_WriteKey(a_Writer, pair.Key);
+                a_WriteValue(a_Writer, pair.Value);
             }
         }
     }

@@ -1,6 +1,7 @@
 // OptzSerializerClass: reads and writes IOptzSerializable objects, alone, in a list, or as the
 // values or the keys of a dictionary whose other side is a primitive (through OptzSerializer).
 // The byte layout is in OptzFormat; a null object survives the round trip.
+using System;
 using System.Collections.Generic;
 using System.IO;
 
@@ -30,6 +31,13 @@ namespace OptimizedSerialization
                 a_Value.WriteBinary(a_Writer);
             }
         }
+
+        internal static T ReadOne(BinaryReader a_Reader)
+        {
+            T value;
+            Read(a_Reader, out value);
+            return value;
+        }
     }
 
     /// <summary>
@@ -40,108 +48,44 @@ namespace OptimizedSerialization
     {
         public static void Read(BinaryReader a_Reader, ref TList a_List)
         {
-            int count = OptzFormat.ReadCount(a_Reader);
-            List<T> items = new List<T>();
-            for (int i = 0; i < count; i++)
-            {
-                T item;
-                OptzSerializerClass<T>.Read(a_Reader, out item);
-                items.Add(item);
-            }
-
-            if (a_List == null)
-            {
-                a_List = new TList();
-            }
-            a_List.Clear();
-            for (int i = 0; i < items.Count; i++)
-            {
-                a_List.Add(items[i]);
-            }
+            OptzCollections.ReadList(a_Reader, ref a_List, OptzSerializerClass<T>.ReadOne);
         }
 
         public static void Write(BinaryWriter a_Writer, TList a_List)
         {
-            int count = a_List == null ? 0 : a_List.Count;
-            OptzFormat.WriteCount(a_Writer, count);
-            for (int i = 0; i < count; i++)
-            {
-                OptzSerializerClass<T>.Write(a_Writer, a_List[i]);
-            }
+            OptzCollections.WriteList(a_Writer, a_List, OptzSerializerClass<T>.Write);
         }
     }
 
     /// <summary>
-    /// A dictionary of primitive keys and object values. Read replaces the contents of the
-    /// dictionary given, or makes one when it is null; nothing is changed when the stream cannot
-    /// be read.
+    /// A dictionary of primitive keys and object values, read and written as OptzSerializer's.
     /// </summary>
     public static class OptzSerializerClassValue<TDict, K, V> where TDict : IDictionary<K, V>, new() where V : class, IOptzSerializable, new()
     {
         public static void Read(BinaryReader a_Reader, ref TDict a_Dictionary)
         {
-            int count = OptzFormat.ReadCount(a_Reader);
-            Dictionary<K, V> items = new Dictionary<K, V>();
-            for (int i = 0; i < count; i++)
-            {
-                K key = default(K);
-                V value;
-                OptzSerializer<K>.Read(a_Reader, ref key);
-                OptzSerializerClass<V>.Read(a_Reader, out value);
-                OptzDictionaryFill.Add(items, key, value);
-            }
-            OptzDictionaryFill.Replace(ref a_Dictionary, items);
+            OptzCollections.ReadDictionary(a_Reader, ref a_Dictionary, OptzSerializer<K>.ReadOne, OptzSerializerClass<V>.ReadOne);
         }
 
         public static void Write(BinaryWriter a_Writer, TDict a_Dictionary)
         {
-            OptzFormat.WriteCount(a_Writer, a_Dictionary == null ? 0 : a_Dictionary.Count);
-            if (a_Dictionary == null)
-            {
-                return;
-            }
-            foreach (KeyValuePair<K, V> pair in a_Dictionary)
-            {
-                OptzSerializer<K>.Write(a_Writer, pair.Key);
-                OptzSerializerClass<V>.Write(a_Writer, pair.Value);
-            }
+            OptzCollections.WriteDictionary(a_Writer, a_Dictionary, OptzSerializer<K>.Write, OptzSerializerClass<V>.Write);
         }
     }
 
     /// <summary>
-    /// A dictionary of object keys and primitive values. Read replaces the contents of the
-    /// dictionary given, or makes one when it is null; nothing is changed when the stream cannot
-    /// be read.
+    /// A dictionary of object keys and primitive values, read and written as OptzSerializer's.
     /// </summary>
     public static class OptzSerializerClassKey<TDict, K, V> where TDict : IDictionary<K, V>, new() where K : class, IOptzSerializable, new()
     {
         public static void Read(BinaryReader a_Reader, ref TDict a_Dictionary)
         {
-            int count = OptzFormat.ReadCount(a_Reader);
-            Dictionary<K, V> items = new Dictionary<K, V>();
-            for (int i = 0; i < count; i++)
-            {
-                K key;
-                V value = default(V);
-                OptzSerializerClass<K>.Read(a_Reader, out key);
-                OptzSerializer<V>.Read(a_Reader, ref value);
-                OptzDictionaryFill.Add(items, key, value);
-            }
-            OptzDictionaryFill.Replace(ref a_Dictionary, items);
+            OptzCollections.ReadDictionary(a_Reader, ref a_Dictionary, OptzSerializerClass<K>.ReadOne, OptzSerializer<V>.ReadOne);
         }
 
         public static void Write(BinaryWriter a_Writer, TDict a_Dictionary)
         {
-            OptzFormat.WriteCount(a_Writer, a_Dictionary == null ? 0 : a_Dictionary.Count);
-            if (a_Dictionary == null)
-            {
-                return;
-            }
-            foreach (KeyValuePair<K, V> pair in a_Dictionary)
-            {
-                OptzSerializerClass<K>.Write(a_Writer, pair.Key);
-                OptzSerializer<V>.Write(a_Writer, pair.Value);
-            }
+            OptzCollections.WriteDictionary(a_Writer, a_Dictionary, OptzSerializerClass<K>.Write, OptzSerializer<V>.Write);
         }
     }
 }
