@@ -22,6 +22,7 @@ public class AllalorAnimation : MonoBehaviour
 
     private List<AllalorAnimation> m_AllalorAnimRegistered;
     private Action<AllalorAnimation> m_CallbackEndAnim;
+    private bool m_LocalAnimEnded;
 
     public void Awake()
     {
@@ -83,6 +84,7 @@ public class AllalorAnimation : MonoBehaviour
 
     private System.Collections.IEnumerator CheckEndAnimation()
     {
+        m_LocalAnimEnded = false;
         // Polled once per frame.
         while (m_LocalAnim.isPlaying == true)
         {
@@ -90,6 +92,7 @@ public class AllalorAnimation : MonoBehaviour
         }
 
         // Null marks the local clip as done; sub-animations pass themselves instead.
+        m_LocalAnimEnded = true;
         CallbackSubAnimation(null);
     }
 
@@ -100,7 +103,7 @@ public class AllalorAnimation : MonoBehaviour
             m_AllalorAnimRegistered.Remove(a_AllalorSubAnim);
         }
 
-        if (m_AllalorAnimRegistered.Count == 0 && m_CallbackEndAnim != null)
+        if (m_LocalAnimEnded && m_AllalorAnimRegistered.Count == 0 && m_CallbackEndAnim != null)
         {
             m_CallbackEndAnim(this);
         }

@@ -219,6 +219,8 @@ public class StateMachineAnimation : UnityBehaviour {
             if (m_DicAssociationStateId[m_CurrentState].m_Transitions[i].m_Condition() == true)
             {
                 SetState(m_DicAssociationStateId[m_CurrentState].m_Transitions[i].m_ToState);
+                // The first transition that fires ends this frame's scan.
+                break;
             }
         }
     }
