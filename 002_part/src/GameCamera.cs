@@ -28,6 +28,7 @@ public class GameCamera : MonoBehaviour
     private float mShakeDamping;
 
     private bool mIgnoreY;
+    private Coroutine mSmoothChange;
 
     /// <summary>
     /// Camera position is rebuilt from the target every frame, so nothing else should move this
@@ -54,15 +55,18 @@ public class GameCamera : MonoBehaviour
 
     /// <summary>
     /// With aSmooth the current target is cleared so FollowTarget stops fighting the coroutine,
-    /// which sets the new target when done. Smoothing needs a current target to start from.
+    /// which sets the new target when done. Smoothing needs a current target to start from. A new
+    /// call ends a smooth change still running, so its target does not come back at its end.
     /// </summary>
     public void SetTarget(GameObject aTarget, bool aSmooth = false)
     {
+        if(mSmoothChange != null)
+            StopCoroutine(mSmoothChange);
         if(aTarget != null)
         {
             if(aSmooth && mTarget)
             {
-                StartCoroutine(SmoothChangeTarget(aTarget.transform, mTarget.position));
+                mSmoothChange = StartCoroutine(SmoothChangeTarget(aTarget.transform, mTarget.position));
                 mTarget = null;
             }
             else

@@ -16,6 +16,11 @@ namespace UnityEngine
             set { Application.persistentDataPath = value; }
         }
 
+        /// <summary>The Android application the player runs as: AndroidJavaObject's package manager answers with these.</summary>
+        public static string AndroidPackageName = "";
+        public static string AndroidApplicationLabel = "";
+        public static string AndroidVersionName = "";
+
         public static string ResourcesRoot
         {
             get { return Resources.s_Root; }
@@ -26,6 +31,7 @@ namespace UnityEngine
         public static void Reset()
         {
             Engine.Reset();
+            AndroidPackageName = AndroidApplicationLabel = AndroidVersionName = "";
         }
 
         /// <summary>A level's scene, as its scene file would build it: called when the level loads.</summary>
