@@ -3,6 +3,7 @@
 // typed line is a user's action ("press <button>", "key <KeyCode>"), followed by frames and a print.
 using System;
 using System.IO;
+using System.Linq;
 using BelmeZa;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -38,12 +39,17 @@ public static class Program
     /// <summary>The boot scene: the managers on their GameObjects with their inspector fields.</summary>
     static void BuildBootScene()
     {
+        // The hero-selector level's own objects.
+        new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+        new GameObject("Script").AddComponent<HeroSelectorLevel>();
         // The managers are kept across levels: a later load of Boot finds them.
         if (ScreenManager.IsInstantiate)
             return;
         GameObject managers = new GameObject("Managers");
         UnityEngine.Object.DontDestroyOnLoad(managers);
         managers.AddComponent<BelmeZa.ProfileManager>();
+        managers.AddComponent<PlayerProfileManager>();
+        managers.AddComponent<NGUIRetinaManager>();
         BelmeZa.ResourcesLoader loader = managers.AddComponent<BelmeZa.ResourcesLoader>();
         loader.m_DefaultSettings = new BelmeZa.RData("14ae5d5a74468c91624fa3ee6e5c46d6");
         loader.LoadConfig();
@@ -60,7 +66,8 @@ public static class Program
         Object.DontDestroyOnLoad(screens);
         ScreenManager.GetEditorLogLevel = () => ScreenManager.LogLevel.WARN;
         screens.SetActive(true);
-        screenManager.ChangeScreen(GameEnums.SCREEN.TITLE_SCREEN.ToRData());
+        screenManager.ChangeScreen(GameEnums.SCREEN.HERO_SELECTOR.ToRData());
+        screenManager.ShowScreen(GameEnums.SCREEN.HERO_SELECTOR_BACKGROUND.ToRData());
         new GameObject("ApplicationManager").AddComponent<ApplicationManager>();
         CustomAudioManager audio = ((GameObject)Object.Instantiate(Resources.Load("Audio/AudioManager"))).GetComponent<CustomAudioManager>();
         Object.DontDestroyOnLoad(audio);
@@ -100,8 +107,10 @@ public static class Program
                 {
                     UICamera ui = screen.GetComponentInChildren<UICamera>();
                     string state = ui == null ? "" : !ui.GetComponent<Camera>().enabled ? " (hidden)" : ui.AllowInputs ? " (input)" : " (no input)";
-                    string buttons = string.Join(", ", Array.ConvertAll(screen.GetComponentsInChildren<Collider>(), c => c.name));
-                    Console.WriteLine(layer.name + ": " + screen.name + state + (buttons.Length > 0 ? "  buttons: " + buttons : ""));
+                    Console.WriteLine(layer.name + ": " + screen.name + state
+                        + Items("  buttons: ", screen.GetComponentsInChildren<Collider>(), c => c.name + (c.enabled ? "" : " (off)"))
+                        + Items("  labels: ", screen.GetComponentsInChildren<UILabel>(), l => l.name + " \"" + l.text + "\"")
+                        + Items("  sprites: ", screen.GetComponentsInChildren<UISprite>(), s => s.name + " " + s.spriteName + " " + s.alpha.ToString("0.##")));
                     any = true;
                 }
         if (!any)
@@ -109,5 +118,10 @@ public static class Program
         foreach (AudioSource source in Object.FindObjectsOfType(typeof(AudioSource)))
             if (source.isPlaying)
                 Console.WriteLine("Playing: " + source.clip.name + " (" + source.volume + ")");
+    }
+
+    static string Items<T>(string a_Title, T[] a_Items, Func<T, string> a_Text)
+    {
+        return a_Items.Length == 0 ? "" : a_Title + string.Join(", ", a_Items.Select(a_Text));
     }
 }

@@ -26,7 +26,8 @@ public abstract class EngineTest : IDisposable
 
     /// <summary>
     /// The game's static state outlives the engine's reset (in Unity a new play session reloads it):
-    /// the registered RData loaders, the RData cache and table, the save system and the ResourcesLoader's.
+    /// the registered RData loaders, the RData cache and table, the save system, the ResourcesLoader's
+    /// and the Messenger's listeners.
     /// </summary>
     protected static void ResetGameStatics()
     {
@@ -40,6 +41,7 @@ public abstract class EngineTest : IDisposable
         BelmeZa.SaveMethodGlobal.ReadWriteInstance = null;
         foreach (FieldInfo field in typeof(BelmeZa.ResourcesLoader).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
             field.SetValue(null, null);
+        ((System.Collections.IDictionary)typeof(Messenger).GetField("s_EventTable", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
         typeof(BelmeZa.RDataDictionary).GetMethod("LoadDictionary", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
     }
 

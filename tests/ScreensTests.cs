@@ -322,7 +322,7 @@ public class ScreensTests : EngineTest
 		Assert.True(m.IsLayerActive(POPUP));
 		Assert.False(m.IsLayerActive(MAIN));
 		Assert.Equal(2, m.GetLayerByName("PopUp").m_LayerID);
-		Assert.Null(m.GetLayerByName("Hud"));
+		Assert.Null(m.GetLayerByName("Unknown"));
 		Assert.Equal(2, SCREEN.POP_UP.ToScreenLayer().m_LayerID);
 	}
 

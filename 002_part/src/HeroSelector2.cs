@@ -3,8 +3,6 @@ using BelmeZa;
 using System.Collections.Generic;
 using System.Diagnostics;
 
-using Debug = BelmeZa.Debug;
-
 public class HeroSelector2 : UIScreen
 {
 	private GameEnums.HEROES m_CurrentHeroSelected;
@@ -397,13 +395,13 @@ public class HeroSelector2 : UIScreen
             Camera.main.transform.localPosition = pos;
         }
 
-        GoToMap(m_CurrentHeroSelected, PlayerProfileManager.Instance.GetMapFromCurrentHero().ToRData());
+        GoToMap(m_CurrentHeroSelected, GetMapFromCurrentHero().ToRData());
     }
 	
 	private void GoToMap(GameEnums.HEROES aHero, RData aNextScreen)
 	{
 		PlayerProfileManager.Instance.SetCurrentHero(aHero);
-		LegoScreenManager.Instance.HideScreen(GameEnums.SCREEN.HERO_SELECTOR.ToRData());
+		ScreenManager.Instance.HideScreen(GameEnums.SCREEN.HERO_SELECTOR.ToRData());
 		// The region map is used once level 4 is complete, and always for EKIMU_BLACKSMITH.
 		// Otherwise the element map opens, and the map element must be set before that screen is
 		// shown.

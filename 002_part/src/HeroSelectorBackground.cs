@@ -180,6 +180,9 @@ public class HeroSelectorBackground : UIScreen
 
     public void SwapBackground(GameEnums.ELEMENTS aElement)
     {
+        m_CurrentElement = m_NextElement;
+        m_NextElement = aElement;
+        UpdateTexture();
     }
 
     #endregion

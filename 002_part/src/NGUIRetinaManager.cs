@@ -34,7 +34,7 @@ public class NGUIRetinaManager : MonoSingleton<NGUIRetinaManager>
 
         // Keeps the part of the folder path after "Resources/". For example,
         // "Assets/Resources/Configs/" gives "Configs/". Throws if nothing follows "Resources/".
-        m_RDataPathCongigs = RDataConfigs.BaseFolder.Split( new string[] { "Resources/" }, System.StringSplitOptions.RemoveEmptyEntries)[1];
+        m_RDataPathCongigs = RDataConfig.BaseFolder.Split( new string[] { "Resources/" }, System.StringSplitOptions.RemoveEmptyEntries)[1];
         m_RDataNameConfigs = "RetinaConfig";
         RData RDataRetinaSettings = new RData(m_RDataPathCongigs, m_RDataNameConfigs, typeof(NGUIRetinaSettings));
 

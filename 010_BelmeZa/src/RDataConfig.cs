@@ -11,6 +11,10 @@ namespace BelmeZa
 	/// </summary>
 	public class RDataConfig : ScriptableObject
 	{
+		/// <summary>
+		/// The project folder of this asset and the configs beside it.
+		/// </summary>
+		public const string BaseFolder = "Assets/Resources/Configs";
 
 		[Serializable]
 		public class RDataInfos {
