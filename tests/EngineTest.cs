@@ -27,7 +27,7 @@ public abstract class EngineTest : IDisposable
     /// <summary>
     /// The game's static state outlives the engine's reset (in Unity a new play session reloads it):
     /// the registered RData loaders, the RData cache and table, the save system, the ResourcesLoader's
-    /// and the Messenger's listeners.
+    /// and the Messenger's listeners, the live enemies and the arena gates.
     /// </summary>
     protected static void ResetGameStatics()
     {
@@ -42,6 +42,8 @@ public abstract class EngineTest : IDisposable
         foreach (FieldInfo field in typeof(BelmeZa.ResourcesLoader).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
             field.SetValue(null, null);
         ((System.Collections.IDictionary)typeof(Messenger).GetField("s_EventTable", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+        SkullWarriorUtil.SkullWarriors.Clear();
+        EnemyManager.mGates.Clear();
         typeof(BelmeZa.RDataDictionary).GetMethod("LoadDictionary", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
     }
 

@@ -1,7 +1,8 @@
 // Stand-in for Unity's legacy Animation component: it plays the clips it lists (Play() the default
-// one), one at a time, on the engine's frames in scaled time. A state runs from its time at its
-// speed until it passes either end of its clip, then stops and rewinds; the clip events it crosses
-// call their method, with their int, on the GameObject's scripts. Nothing is moved on screen.
+// one, as enabling it does with playAutomatically), one at a time, on the engine's frames in scaled
+// time. A state runs from its time at its speed until it passes either end of its clip, then stops
+// and rewinds; the clip events it crosses call their method, with their int, on the GameObject's
+// scripts. Nothing is moved on screen.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -13,6 +14,7 @@ namespace UnityEngine
         [SerializeField] AnimationClip m_Animation;
         [SerializeField] AnimationClip[] m_Animations = new AnimationClip[0];
         Dictionary<string, AnimationState> m_States;
+        public bool playAutomatically;
 
         Dictionary<string, AnimationState> States
         {
@@ -54,6 +56,12 @@ namespace UnityEngine
         public bool Play()
         {
             return m_Animation != null && Play(m_Animation.name);
+        }
+
+        void OnEnable()
+        {
+            if (playAutomatically)
+                Play();
         }
 
         /// <summary>Plays the clip from the state's time and speed and stops the others.</summary>

@@ -56,10 +56,12 @@ namespace UnityEngine
             return method;
         }
 
-        /// <summary>Calls the named method on the object if it has one; an exception is logged, as Unity does.</summary>
+        /// <summary>Calls the named method on the object if it has one (one without the parameter takes a message with one); an exception is logged, as Unity does.</summary>
         internal static void SendMessage(Object a_Target, string a_Name, params object[] a_Args)
         {
             MethodInfo method = FindMethod(a_Target.GetType(), a_Name, a_Args.Length);
+            if (method == null && a_Args.Length == 1 && (method = FindMethod(a_Target.GetType(), a_Name, 0)) != null)
+                a_Args = new object[0];
             if (method == null)
                 return;
             try

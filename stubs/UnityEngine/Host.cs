@@ -80,6 +80,12 @@ namespace UnityEngine
             return a_Condition();
         }
 
+        /// <summary>a_Other enters the trigger a_Trigger: OnTriggerEnter(Collider) on the trigger's scripts.</summary>
+        public static void TriggerEnter(Collider a_Trigger, Collider a_Other)
+        {
+            a_Trigger.gameObject.SendMessage("OnTriggerEnter", a_Other);
+        }
+
         /// <summary>The key reads as pressed (GetKeyDown) during the next frame.</summary>
         public static void PressKey(KeyCode a_Key)
         {
