@@ -23,7 +23,7 @@ public class MemorySnapshotTests : EngineTest
         m_Hidden = new GameObject("Hidden", typeof(Camera));
         m_Hidden.transform.SetParent(m_Root.transform, false);
         m_Hidden.SetActive(false);
-        m_Prefab = Resources.Load<GameObject>("Prefabs/Toas/Tahu");
+        m_Prefab = Resources.Load<GameObject>("Prefabs/Toas/Ekimu");
     }
 
     [Fact]
@@ -46,7 +46,7 @@ public class MemorySnapshotTests : EngineTest
             Assert.Equal(totals, snapshot.MonoUsedSize.HasValue);
             if (instances)
             {
-                Assert.Equal(new[] { "Root", "Hidden", "Tahu" }, objects.Instances.Select(i => i.Name));
+                Assert.Equal(new[] { "Root", "Hidden", "Ekimu" }, objects.Instances.Select(i => i.Name));
                 Assert.Equal(m_Prefab.GetInstanceID(), objects.Instances[2].InstanceId);
                 Assert.Equal(typeof(Camera), cameras.Instances[1].Type);
             }

@@ -235,8 +235,8 @@ public class CustomizationHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Swaps only the anchors of one part, using the same naming rules as LoadAndSetCustomization;
-    /// it adds nothing to mEquippedCustomPartsList and sets no layer.
+    /// Swaps only the anchors of one part, using the same naming rules as LoadAndSetCustomization,
+    /// and keeps mEquippedCustomPartsList and the player layer as it does.
     /// </summary>
     public void UpdateCustomizationPart(GameEnums.CUSTOMIZATION_PART aCurrentSelectedPart
                                         ,GameObject aSmokePoof = null)
@@ -265,6 +265,7 @@ public class CustomizationHandler : MonoBehaviour
             mDelChildList.ForEach(child =>
                                   {
                 GameObject.Destroy(child);
+                mEquippedCustomPartsList.Remove(child);
             });
             
             string mPartName = mPrefix + mParts[i].m_PartAppend;			        
@@ -280,6 +281,8 @@ public class CustomizationHandler : MonoBehaviour
             Debug.Log("Doing folder:"+mCurrentPartFolder+" part name:"+mPartName);
             GameObject mNewPartObject = GameObject.Instantiate(mNewPart.target) as GameObject;
             mNewPartObject.transform.SetParentKeepLocalInfo(mParts[i].m_Anchor);
+            mNewPartObject.layer = LayerConstants.PLAYER;
+            mEquippedCustomPartsList.Add(mNewPartObject);
             // The single smoke object is reused: disabling then enabling restarts it, so with four
             // feet only the last anchor keeps the puff.
             if ( aSmokePoof != null )
