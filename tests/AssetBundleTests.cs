@@ -3,6 +3,9 @@
 // in the engine stand-in's format (a zip of Resources-form files, IGLOO_CONFIG, a streamed scene).
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
 using System.IO;
 using System.IO.Compression;
 using System.Reflection;
@@ -79,13 +82,16 @@ public class AssetBundleTests : EngineTest
         return new BundleInfos(a_Path, a_Version, a_Bundle.Length, System.Convert.ToHexString(MD5.HashData(a_Bundle)), a_Scene != null, a_Scene == null ? 0 : a_Scene.Length, "");
     }
 
+    /// <summary>The root the catalogue is served from: the server folder, or a server on this machine.</summary>
+    string m_Root;
+
     AssetBundleSettings Publish(int a_MinimumAppVersion, int a_Version, params BundleInfos[] a_Bundles)
     {
         Directory.CreateDirectory(Path.Combine(Server, "Catalog"));
         using (BinaryWriter writer = new BinaryWriter(File.Create(Path.Combine(Server, "Catalog", "catalogue.bytes"))))
             OptzSerializerClass<AssetBundeData>.Write(writer, new AssetBundeData { m_MinimumAppVersion = a_MinimumAppVersion, m_BundleVersion = a_Version, m_AssetBundleInfos = new List<BundleInfos>(a_Bundles) });
         AssetBundleSettings settings = ScriptableObject.CreateInstance<AssetBundleSettings>();
-        settings.m_AssetsBundleRoot = "file://" + Server + "/Catalog/";
+        settings.m_AssetsBundleRoot = (m_Root ?? "file://" + Server) + "/Catalog/";
         settings.m_AssetsBundleName = "catalogue.bytes";
         settings.mAppVersion = 2;
         return settings;
@@ -148,6 +154,39 @@ public class AssetBundleTests : EngineTest
         Assert.Equal(1, loader.AssetBundleVersion);
         Assert.True(loader.AssetBundleReady);
         Assert.True(File.Exists(Path.Combine(m_DataPath, "ResourcesLoader_Qu.svg")));
+    }
+
+    [Fact]
+    public void D2_D3_TheCatalogueAndBundlesComeOverHttpFromAServerOnThisMachine()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        m_Root = "http://127.0.0.1:" + port;
+        using (HttpListener server = new HttpListener())
+        {
+            server.Prefixes.Add(m_Root + "/");
+            server.Start();
+            Task serving = Task.Run(() =>
+            {
+                while (server.IsListening)
+                {
+                    HttpListenerContext context;
+                    try { context = server.GetContext(); } catch (HttpListenerException) { return; }
+                    string file = Server + context.Request.Url.AbsolutePath;
+                    if (File.Exists(file))
+                        context.Response.OutputStream.Write(File.ReadAllBytes(file));
+                    else
+                        context.Response.StatusCode = 404;
+                    context.Response.Close();
+                }
+            });
+            Install();
+            server.Stop();
+        }
+        Assert.Empty(m_Errors);
+        Assert.Equal("Onua", Loaded(Onua()).name);
     }
 
     [Fact]

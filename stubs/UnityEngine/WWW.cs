@@ -1,8 +1,11 @@
 // Stand-in for Unity's WWW: a download over file:// (as Unity writes them, with three or four
-// slashes; ".." in the path is resolved), done on the frame after it starts. A missing file sets
-// error; other schemes are not served. assetBundle opens the downloaded bytes as an AssetBundle.
+// slashes; ".." in the path is resolved) or http:// (a server on this machine), done on the frame
+// after it starts. A missing file or a failed request sets error; other schemes are not served.
+// assetBundle opens the downloaded bytes as an AssetBundle.
 using System;
 using System.IO;
+using System.Net.Http;
+using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -11,13 +14,20 @@ namespace UnityEngine
         readonly string m_Url;
         readonly int m_DoneFrame;
         byte[] m_Bytes;
-        readonly string m_Error;
+        string m_Error;
         AssetBundle m_Bundle;
+        Task<byte[]> m_Request;
+        static readonly HttpClient s_Http = new HttpClient();
 
         public WWW(string url)
         {
             m_Url = url;
             m_DoneFrame = Time.frameCount + 1;
+            if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase))
+            {
+                m_Request = s_Http.GetByteArrayAsync(url);
+                return;
+            }
             if (!url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
             {
                 m_Error = "Unsupported URL: " + url;
@@ -44,7 +54,22 @@ namespace UnityEngine
 
         public string url { get { return m_Url; } }
 
-        public bool isDone { get { return Time.frameCount >= m_DoneFrame; } }
+        /// <summary>On its frame, an http request still under way is waited for.</summary>
+        public bool isDone
+        {
+            get
+            {
+                if (Time.frameCount < m_DoneFrame)
+                    return false;
+                if (m_Request != null)
+                {
+                    try { m_Bytes = m_Request.GetAwaiter().GetResult(); }
+                    catch (Exception e) when (e is HttpRequestException || e is TaskCanceledException) { m_Error = e.Message; }
+                    m_Request = null;
+                }
+                return true;
+            }
+        }
 
         public float progress { get { return isDone ? 1f : 0f; } }
 
