@@ -7,7 +7,7 @@ using System.IO;
 namespace OptimizedSerialization
 {
     /// <summary>
-    /// One primitive value. Any other T throws NotSupportedException.
+    /// One primitive value: int, bool, string or byte[].
     /// </summary>
     public static class OptzSerializer<T>
     {
@@ -16,32 +16,17 @@ namespace OptimizedSerialization
 
         public static void Read(BinaryReader a_Reader, ref T a_Value)
         {
-            if (m_Reader == null)
-            {
-                throw NotSupported();
-            }
             a_Value = m_Reader(a_Reader);
         }
 
         public static void Write(BinaryWriter a_Writer, T a_Value)
         {
-            if (m_Writer == null)
-            {
-                throw NotSupported();
-            }
             m_Writer(a_Writer, a_Value);
         }
 
         internal static T ReadOne(BinaryReader a_Reader)
         {
-            T value = default(T);
-            Read(a_Reader, ref value);
-            return value;
-        }
-
-        private static NotSupportedException NotSupported()
-        {
-            return new NotSupportedException("[OptimizedSerialization] OptzSerializer cannot serialize " + typeof(T) + ".");
+            return m_Reader(a_Reader);
         }
     }
 
@@ -87,7 +72,7 @@ namespace OptimizedSerialization
     {
         public static void ReadList<TList, T>(BinaryReader a_Reader, ref TList a_List, Func<BinaryReader, T> a_ReadItem) where TList : IList<T>, new()
         {
-            int count = OptzFormat.ReadCount(a_Reader);
+            int count = a_Reader.Read7BitEncodedInt();
             List<T> items = new List<T>();
             for (int i = 0; i < count; i++)
             {
@@ -107,7 +92,7 @@ namespace OptimizedSerialization
         public static void WriteList<T>(BinaryWriter a_Writer, IList<T> a_List, Action<BinaryWriter, T> a_WriteItem)
         {
             int count = a_List == null ? 0 : a_List.Count;
-            OptzFormat.WriteCount(a_Writer, count);
+            a_Writer.Write7BitEncodedInt(count);
             for (int i = 0; i < count; i++)
             {
                 a_WriteItem(a_Writer, a_List[i]);
@@ -116,7 +101,7 @@ namespace OptimizedSerialization
 
         public static void ReadDictionary<TDict, K, V>(BinaryReader a_Reader, ref TDict a_Dictionary, Func<BinaryReader, K> a_ReadKey, Func<BinaryReader, V> a_ReadValue) where TDict : IDictionary<K, V>, new()
         {
-            int count = OptzFormat.ReadCount(a_Reader);
+            int count = a_Reader.Read7BitEncodedInt();
             Dictionary<K, V> items = new Dictionary<K, V>();
             for (int i = 0; i < count; i++)
             {
@@ -136,7 +121,7 @@ namespace OptimizedSerialization
 
         public static void WriteDictionary<K, V>(BinaryWriter a_Writer, IDictionary<K, V> a_Dictionary, Action<BinaryWriter, K> a_WriteKey, Action<BinaryWriter, V> a_WriteValue)
         {
-            OptzFormat.WriteCount(a_Writer, a_Dictionary == null ? 0 : a_Dictionary.Count);
+            a_Writer.Write7BitEncodedInt(a_Dictionary == null ? 0 : a_Dictionary.Count);
             if (a_Dictionary == null)
             {
                 return;
