@@ -11,11 +11,6 @@ namespace AllalorTools
         /// </summary>
         public static bool TypeIsSubclassOf(Type a_Type, Type a_BaseType)
         {
-            if (a_Type == null)
-            {
-                throw new ArgumentNullException("a_Type");
-            }
-
             return a_Type.IsSubclassOf(a_BaseType);
         }
     }
