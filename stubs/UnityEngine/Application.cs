@@ -7,7 +7,6 @@ namespace UnityEngine
     public static class Application
     {
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
         public static bool isWebPlayer { get { return false; } }
         public static string persistentDataPath { get; internal set; } = "";
         public static string loadedLevelName { get; internal set; } = "";

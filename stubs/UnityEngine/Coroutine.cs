@@ -1,4 +1,4 @@
-// Stand-in for Unity's coroutines: YieldInstruction, Coroutine, WaitForSeconds and AsyncOperation.
+// Stand-in for Unity's coroutines: Coroutine, WaitForSeconds and AsyncOperation.
 // The first step runs inside StartCoroutine; null or an unknown object waits a frame; WaitForSeconds
 // waits scaled time; a Coroutine waits until that routine ends (many may wait on one, an ended one
 // resumes at once); AsyncOperation (and WWW) wait until done. An exception is logged and ends the
@@ -9,17 +9,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class YieldInstruction
-    {
-    }
-
     /// <summary>What a coroutine can wait on until it is done (AsyncOperation, WWW).</summary>
     internal interface IAsyncWait
     {
         bool IsDoneForYield { get; }
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float m_Seconds;
 
@@ -29,20 +25,14 @@ namespace UnityEngine
         }
     }
 
-    public class AsyncOperation : YieldInstruction, IAsyncWait
+    public class AsyncOperation : IAsyncWait
     {
         internal bool m_IsDone;
-        internal float m_Progress;
-
-        public bool isDone { get { return m_IsDone; } }
-        public float progress { get { return m_Progress; } }
-        public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
 
         bool IAsyncWait.IsDoneForYield { get { return m_IsDone; } }
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         enum Wait { None, Frame, Seconds, Routine, Async }
 

@@ -63,11 +63,6 @@ namespace UnityEngine
             Write(LogType.Exception, exception);
         }
 
-        public static void LogException(System.Exception exception, Object context)
-        {
-            Write(LogType.Exception, exception);
-        }
-
         public static void DrawLine(Vector3 start, Vector3 end)
         {
         }
@@ -112,11 +107,6 @@ namespace UnityEngine
 
         public static void ClearDeveloperConsole()
         {
-        }
-
-        internal static void Reset()
-        {
-            developerConsoleVisible = false;
         }
 
         private static void Write(LogType type, object message)

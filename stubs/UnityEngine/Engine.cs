@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> s_Scene = new List<GameObject>();
         internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-        static readonly List<KeyValuePair<Object, float>> s_PendingDestroy = new List<KeyValuePair<Object, float>>();
+        static readonly List<Object> s_PendingDestroy = new List<Object>();
         static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
         static readonly Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
         static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
@@ -135,9 +135,9 @@ namespace UnityEngine
         #endregion
 
         #region Destroy
-        internal static void ScheduleDestroy(Object a_Object, float a_Delay)
+        internal static void ScheduleDestroy(Object a_Object)
         {
-            s_PendingDestroy.Add(new KeyValuePair<Object, float>(a_Object, Time.time + a_Delay));
+            s_PendingDestroy.Add(a_Object);
         }
 
         internal static void DestroyNow(Object a_Object)
@@ -171,36 +171,22 @@ namespace UnityEngine
                         c.m_Destroyed = true;
                     }
                 foreach (GameObject g in tree)
-                {
-                    CancelInvokes(g);
                     g.m_Destroyed = true;
-                }
                 if (go.transform.parent != null)
                     go.transform.parent.m_Children.Remove(go.transform);
                 s_Scene.RemoveAll(g => g.m_Destroyed);
             }
             else if (component != null)
             {
-                if (component is Transform)
-                {
-                    Debug.LogError("Can't destroy Transform component of '" + component.name + "'.");
-                    return;
-                }
                 if (component.m_GameObject.activeInHierarchy)
                     Disable(component);
                 if (component.m_Awoken && component is MonoBehaviour)
                     SendMessage(component, "OnDestroy");
                 component.m_Destroyed = true;
                 component.m_GameObject.m_Components.Remove(component);
-                if (component is MonoBehaviour)
-                    CancelInvoke((MonoBehaviour)component, null);
             }
             else
-            {
-                if (a_Object is ScriptableObject)
-                    SendMessage(a_Object, "OnDestroy");
                 a_Object.m_Destroyed = true;
-            }
         }
 
         static void CollectTree(GameObject a_Go, List<GameObject> a_Tree)
@@ -208,11 +194,6 @@ namespace UnityEngine
             a_Tree.Add(a_Go);
             foreach (Transform child in a_Go.transform)
                 CollectTree(child.gameObject, a_Tree);
-        }
-
-        static void CancelInvokes(GameObject a_Go)
-        {
-            s_Invokes.RemoveAll(e => e.m_Target.m_GameObject == a_Go);
         }
         #endregion
 
@@ -228,16 +209,6 @@ namespace UnityEngine
         {
             s_Invokes.Add(new InvokeEntry { m_Target = a_Target, m_Method = a_Method, m_Time = Time.time + a_Delay });
         }
-
-        internal static void CancelInvoke(MonoBehaviour a_Target, string a_Method)
-        {
-            s_Invokes.RemoveAll(e => e.m_Target == a_Target && (a_Method == null || e.m_Method == a_Method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour a_Target, string a_Method)
-        {
-            return s_Invokes.Exists(e => e.m_Target == a_Target && e.m_Method == a_Method);
-        }
         #endregion
 
         #region Instantiate
@@ -245,18 +216,7 @@ namespace UnityEngine
         {
             if (a_Original == null)
                 throw new ArgumentException("The Object you want to instantiate is null.");
-            GameObject sourceGo = a_Original as GameObject;
-            if (sourceGo == null && a_Original is Component)
-                sourceGo = ((Component)a_Original).gameObject;
-            if (sourceGo == null)
-            {
-                Object copy = (Object)Activator.CreateInstance(a_Original.GetType(), true);
-                Serialization.CopyFields(a_Original, copy, new Dictionary<object, object>());
-                copy.name = a_Original.name + "(Clone)";
-                if (copy is ScriptableObject)
-                    SendMessage(copy, "OnEnable");
-                return copy;
-            }
+            GameObject sourceGo = (GameObject)a_Original;
             Dictionary<object, object> map = new Dictionary<object, object>();
             GameObject clone = CloneTree(sourceGo, null, map);
             foreach (KeyValuePair<object, object> pair in new List<KeyValuePair<object, object>>(map))
@@ -268,7 +228,7 @@ namespace UnityEngine
             if (a_Rotation.HasValue)
                 clone.transform.rotation = a_Rotation.Value;
             Activate(clone);
-            return a_Original is Component ? (Object)map[a_Original] : clone;
+            return clone;
         }
 
         static GameObject CloneTree(GameObject a_Source, Transform a_Parent, Dictionary<object, object> a_Map)
@@ -322,11 +282,9 @@ namespace UnityEngine
                 if (go.transform.parent == null && !go.m_DontDestroyOnLoad && !go.m_Destroyed)
                     DestroyNow(go);
             Application.loadedLevelName = level;
-            Time.s_LevelLoadTime = Time.time;
             Action builder;
             if (s_LevelBuilders.TryGetValue(level, out builder))
                 builder();
-            operation.m_Progress = 1f;
             operation.m_IsDone = true;
         }
         #endregion
@@ -391,13 +349,10 @@ namespace UnityEngine
                 if (mono.m_Started && mono.isActiveAndEnabled && !mono.m_Destroyed)
                     SendMessage(mono, "LateUpdate");
             LoadPendingLevel();
-            foreach (KeyValuePair<Object, float> pending in s_PendingDestroy.ToArray())
-                if (pending.Value <= Time.time)
-                {
-                    s_PendingDestroy.Remove(pending);
-                    if (!pending.Key.m_Destroyed)
-                        DestroyNow(pending.Key);
-                }
+            Object[] pending = s_PendingDestroy.ToArray();
+            s_PendingDestroy.Clear();
+            foreach (Object o in pending)
+                DestroyNow(o);
             Input.EndFrame();
         }
 

@@ -14,8 +14,6 @@ namespace UnityEngine
         bool m_ActiveSelf = true;
         readonly Transform m_Transform;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, false) { }
 
         public GameObject(string name, params Type[] components) : this(name, false)
@@ -34,8 +32,6 @@ namespace UnityEngine
             if (!a_IsAsset)
                 Engine.Register(this);
         }
-
-        public GameObject gameObject { get { return this; } }
 
         public Transform transform { get { return m_Transform; } }
 
@@ -173,33 +169,11 @@ namespace UnityEngine
                     Engine.SendMessage(c, methodName, value == null ? new object[0] : new object[] { value });
         }
 
-        /// <summary>Finds an active scene object by name, or by a path of names from a root ("A/B").</summary>
+        /// <summary>Finds an active scene object by name.</summary>
         public static GameObject Find(string name)
         {
             foreach (GameObject go in Engine.SceneObjects())
-            {
-                if (!go.activeInHierarchy)
-                    continue;
-                if (name.Contains("/"))
-                {
-                    string path = name.TrimStart('/');
-                    if (go.transform.parent == null && path.StartsWith(go.name + "/"))
-                    {
-                        Transform found = go.transform.Find(path.Substring(go.name.Length + 1));
-                        if (found != null && found.gameObject.activeInHierarchy)
-                            return found.gameObject;
-                    }
-                }
-                else if (go.name == name)
-                    return go;
-            }
-            return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            foreach (GameObject go in Engine.SceneObjects())
-                if (go.activeInHierarchy && go.tag == tag)
+                if (go.activeInHierarchy && go.name == name)
                     return go;
             return null;
         }

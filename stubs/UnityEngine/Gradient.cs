@@ -10,12 +10,6 @@ namespace UnityEngine
     {
         public Color color;
         public float time;
-
-        public GradientColorKey(Color color, float time)
-        {
-            this.color = color;
-            this.time = time;
-        }
     }
 
     [Serializable]
@@ -23,12 +17,6 @@ namespace UnityEngine
     {
         public float alpha;
         public float time;
-
-        public GradientAlphaKey(float alpha, float time)
-        {
-            this.alpha = alpha;
-            this.time = time;
-        }
     }
 
     [Serializable]
@@ -37,45 +25,24 @@ namespace UnityEngine
         public GradientColorKey[] colorKeys = new GradientColorKey[0];
         public GradientAlphaKey[] alphaKeys = new GradientAlphaKey[0];
 
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-        {
-            this.colorKeys = colorKeys;
-            this.alphaKeys = alphaKeys;
-        }
-
         // time is clamped to [0, 1]; before the first key or after the last one, that key holds.
         // No colour keys gives white; no alpha keys gives alpha 1.
         public Color Evaluate(float time)
         {
             time = Mathf.Clamp01(time);
             Color rgb = Color.white;
-            if (colorKeys != null && colorKeys.Length > 0)
-            {
-                Color[] values = new Color[colorKeys.Length];
-                float[] times = new float[colorKeys.Length];
-                for (int i = 0; i < colorKeys.Length; i++)
-                {
-                    values[i] = colorKeys[i].color;
-                    times[i] = colorKeys[i].time;
-                }
-                int lo;
-                int hi;
-                float t;
-                FindKeys(times, time, out lo, out hi, out t);
-                rgb = Color.Lerp(values[lo], values[hi], t);
-            }
             float alpha = 1f;
-            if (alphaKeys != null && alphaKeys.Length > 0)
+            int lo;
+            int hi;
+            float t;
+            if (colorKeys.Length > 0)
             {
-                float[] times = new float[alphaKeys.Length];
-                for (int i = 0; i < alphaKeys.Length; i++)
-                {
-                    times[i] = alphaKeys[i].time;
-                }
-                int lo;
-                int hi;
-                float t;
-                FindKeys(times, time, out lo, out hi, out t);
+                FindKeys(Array.ConvertAll(colorKeys, k => k.time), time, out lo, out hi, out t);
+                rgb = Color.Lerp(colorKeys[lo].color, colorKeys[hi].color, t);
+            }
+            if (alphaKeys.Length > 0)
+            {
+                FindKeys(Array.ConvertAll(alphaKeys, k => k.time), time, out lo, out hi, out t);
                 alpha = Mathf.Lerp(alphaKeys[lo].alpha, alphaKeys[hi].alpha, t);
             }
             return new Color(rgb.r, rgb.g, rgb.b, alpha);

@@ -9,10 +9,7 @@ namespace UnityEngine
     {
         None = 0,
         HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSave = 4,
         NotEditable = 8,
         DontSaveInEditor = 16,
-        HideAndDontSave = HideInHierarchy | DontSave | NotEditable,
     }
 }

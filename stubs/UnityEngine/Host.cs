@@ -1,5 +1,5 @@
 // Not Unity API: the small host API of the engine stand-in, for the start (example/) and the tests.
-// It does the engine's part: sets the folders, loads the first level, runs frames, presses keys and
+// It does the engine's part: sets the persistent data folder, loads the first level, runs frames, presses keys and
 // resets the engine between tests.
 using System;
 
@@ -20,12 +20,6 @@ namespace UnityEngine
         public static string AndroidPackageName = "";
         public static string AndroidApplicationLabel = "";
         public static string AndroidVersionName = "";
-
-        public static string ResourcesRoot
-        {
-            get { return Resources.s_Root; }
-            set { Resources.s_Root = value; }
-        }
 
         /// <summary>Forgets every object, asset, routine, level builder and the time.</summary>
         public static void Reset()

@@ -1,23 +1,14 @@
 // Stand-in for Unity's Mathf: the float/int helpers the scripts call, plus the few the other
-// stand-in value types use (Clamp01, Lerp, degree/radian factors).
+// stand-in value types use (Clamp01, Lerp).
 using System;
 
 namespace UnityEngine
 {
     public static class Mathf
     {
-        public const float PI = (float)Math.PI;
-        public const float Deg2Rad = PI / 180f;
-        public const float Rad2Deg = 180f / PI;
-
         public static int Abs(int value)
         {
             return Math.Abs(value);
-        }
-
-        public static float Abs(float f)
-        {
-            return Math.Abs(f);
         }
 
         public static int Clamp(int value, int min, int max)

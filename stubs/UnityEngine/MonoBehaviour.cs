@@ -66,20 +66,5 @@ namespace UnityEngine
         {
             Engine.ScheduleInvoke(this, methodName, time);
         }
-
-        public void CancelInvoke()
-        {
-            Engine.CancelInvoke(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Engine.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Engine.IsInvoking(this, methodName);
-        }
     }
 }

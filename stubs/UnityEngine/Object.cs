@@ -81,14 +81,9 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            Destroy(obj, 0f);
-        }
-
-        public static void Destroy(Object obj, float t)
-        {
             if (IsNull(obj))
                 return;
-            Engine.ScheduleDestroy(obj, t);
+            Engine.ScheduleDestroy(obj);
         }
 
         public static void DestroyImmediate(Object obj)
@@ -96,11 +91,6 @@ namespace UnityEngine
             if (IsNull(obj))
                 return;
             Engine.DestroyNow(obj);
-        }
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            DestroyImmediate(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)

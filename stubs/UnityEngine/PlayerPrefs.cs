@@ -24,14 +24,9 @@ namespace UnityEngine
 
         public static string GetString(string key)
         {
-            return GetString(key, "");
-        }
-
-        public static string GetString(string key, string defaultValue)
-        {
             Load();
             string value;
-            return s_Values.TryGetValue(key, out value) ? value : defaultValue;
+            return s_Values.TryGetValue(key, out value) ? value : "";
         }
 
         public static bool HasKey(string key)
@@ -40,9 +35,8 @@ namespace UnityEngine
             return s_Values.ContainsKey(key);
         }
 
-        public static void Save()
+        private static void Save()
         {
-            Load();
             if (string.IsNullOrEmpty(s_LoadedFolder))
             {
                 return;

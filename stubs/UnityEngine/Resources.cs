@@ -12,8 +12,8 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
         static readonly List<Object> s_Assets = new List<Object>();
 
-        /// <summary>The folder that holds the game's Resources files (host set-up; by default beside the program).</summary>
-        internal static string s_Root = Path.Combine(AppContext.BaseDirectory, "Resources");
+        /// <summary>The folder that holds the game's Resources files, beside the program.</summary>
+        static readonly string s_Root = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         public static Object Load(string path)
         {
@@ -86,21 +86,6 @@ namespace UnityEngine
         internal static void AddAsset(Object a_Asset)
         {
             s_Assets.Add(a_Asset);
-        }
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
-            foreach (KeyValuePair<string, Object> pair in new List<KeyValuePair<string, Object>>(s_Loaded))
-                if (pair.Value == assetToUnload)
-                    s_Loaded.Remove(pair.Key);
-        }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            AsyncOperation operation = new AsyncOperation();
-            operation.m_IsDone = true;
-            operation.m_Progress = 1f;
-            return operation;
         }
 
         internal static void UnloadAll()

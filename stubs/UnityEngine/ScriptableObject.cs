@@ -8,12 +8,7 @@ namespace UnityEngine
     {
         public static T CreateInstance<T>() where T : ScriptableObject
         {
-            return (T)CreateInstance(typeof(T));
-        }
-
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            ScriptableObject instance = (ScriptableObject)Activator.CreateInstance(type, true);
+            T instance = (T)Activator.CreateInstance(typeof(T), true);
             Engine.SendMessage(instance, "Awake");
             Engine.SendMessage(instance, "OnEnable");
             return instance;
@@ -27,10 +22,5 @@ namespace UnityEngine
         public byte[] bytes { get { return m_Bytes; } }
 
         public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
-
-        public override string ToString()
-        {
-            return text;
-        }
     }
 }

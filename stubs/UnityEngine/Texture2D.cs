@@ -1,24 +1,8 @@
-// Stand-in for Unity's Texture and Texture2D: image assets, kept as a size only (no pixels).
+// Stand-in for Unity's Texture2D: an image asset, kept as nothing (no size, no pixels); a blank
+// placeholder (missing art loads as one).
 namespace UnityEngine
 {
-    public class Texture : Object
+    public class Texture2D : Object
     {
-        public int width { get; protected set; }
-
-        public int height { get; protected set; }
-    }
-
-    public class Texture2D : Texture
-    {
-        // A blank placeholder (missing art loads as one).
-        public Texture2D()
-        {
-        }
-
-        public Texture2D(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-        }
     }
 }

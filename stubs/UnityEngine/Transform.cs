@@ -21,11 +21,6 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public void SetParent(Transform a_Parent)
-        {
-            SetParent(a_Parent, true);
-        }
-
         public void SetParent(Transform a_Parent, bool worldPositionStays)
         {
             if (a_Parent == m_Parent)
@@ -97,21 +92,7 @@ namespace UnityEngine
             set { localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value.x, value.y, value.z); }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value.x, value.y, value.z); }
-        }
-
-        public Vector3 forward { get { return rotation * new Vector3(0f, 0f, 1f); } }
-        public Vector3 right { get { return rotation * new Vector3(1f, 0f, 0f); } }
-        public Vector3 up { get { return rotation * new Vector3(0f, 1f, 0f); } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 TransformPoint(Vector3 a_Point)
         {
@@ -131,21 +112,6 @@ namespace UnityEngine
         public void Rotate(float xAngle, float yAngle, float zAngle)
         {
             localRotation = localRotation * Quaternion.Euler(xAngle, yAngle, zAngle);
-        }
-
-        public void Rotate(Vector3 eulerAngles)
-        {
-            Rotate(eulerAngles.x, eulerAngles.y, eulerAngles.z);
-        }
-
-        public void LookAt(Vector3 worldPosition)
-        {
-            rotation = Quaternion.LookRotation(worldPosition - position);
-        }
-
-        public void LookAt(Transform target)
-        {
-            LookAt(target.position);
         }
 
         /// <summary>Finds a child by name, or a descendant by a path of names ("A/B").</summary>
@@ -171,14 +137,6 @@ namespace UnityEngine
         public Transform FindChild(string name)
         {
             return Find(name);
-        }
-
-        public bool IsChildOf(Transform a_Parent)
-        {
-            for (Transform t = this; t != null; t = t.m_Parent)
-                if (t == a_Parent)
-                    return true;
-            return false;
         }
 
         public IEnumerator GetEnumerator()
