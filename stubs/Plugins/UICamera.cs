@@ -14,7 +14,7 @@ public class UICamera : MonoBehaviour
 	/// </summary>
 	public static bool Click(GameObject a_Widget)
 	{
-		if (a_Widget == null || !a_Widget.activeInHierarchy)
+		if (!a_Widget.activeInHierarchy)
 			return false;
 		Collider collider = a_Widget.GetComponent<Collider>();
 		UICamera uiCamera = a_Widget.GetComponentInParent<UICamera>();

@@ -1,7 +1,6 @@
 // Stand-in for Unity's AndroidJavaClass: a Java class of the Android player, for its static
 // members. The one class known here is the Unity player's, with its currentActivity (see
 // AndroidJavaObject).
-using System;
 
 namespace UnityEngine
 {
@@ -9,8 +8,6 @@ namespace UnityEngine
     {
         public AndroidJavaClass(string className)
         {
-            if (className != "com.unity3d.player.UnityPlayer")
-                throw new Exception("java.lang.ClassNotFoundException: " + className);
             m_ClassName = className;
         }
     }

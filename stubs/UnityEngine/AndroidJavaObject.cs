@@ -3,7 +3,7 @@
 // activity, its application context and package manager, the package's application info, label
 // and package info, a StatFs over a folder) and answers from the application the host sets
 // (Host.AndroidPackageName, AndroidApplicationLabel, AndroidVersionName) and from the real file
-// system. Any other class, method or field throws, as a missing Java member does.
+// system. Any other method or field throws, as a missing Java member does.
 using System;
 using System.IO;
 
@@ -18,10 +18,9 @@ namespace UnityEngine
         {
         }
 
+        /// <summary>The one object the game makes: a StatFs over a folder.</summary>
         public AndroidJavaObject(string className, params object[] args)
         {
-            if (className != "android.os.StatFs" || args.Length != 1 || !(args[0] is string))
-                throw new Exception("java.lang.NoSuchMethodError: no constructor " + className + " with " + args.Length + " arguments");
             m_ClassName = className;
             m_Value = args[0];
         }

@@ -1,7 +1,5 @@
 // Stand-in for Unity's Application: always playing, not a web player; persistentDataPath is a folder
-// the host sets; LoadLevelAsync loads a level on a later frame (see Engine.LoadLevel).
-using System;
-
+// the host sets; LoadLevelAsync loads a level on a later frame (see Engine's levels).
 namespace UnityEngine
 {
     public static class Application

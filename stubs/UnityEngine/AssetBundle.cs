@@ -70,10 +70,7 @@ namespace UnityEngine
                 {
                     using (Stream stream = a_Entry.Open())
                         stream.CopyTo(bytes);
-                    TextAsset text = new TextAsset();
-                    text.name = assetName;
-                    text.m_Bytes = bytes.ToArray();
-                    loaded = text;
+                    loaded = new TextAsset(assetName, bytes.ToArray());
                 }
             }
             m_Loaded[a_Entry.FullName] = loaded;

@@ -1,7 +1,7 @@
 // Stand-in for Unity's asset files: reads the plain JSON form the Resources/ files use.
 // - a data asset: {"type": "LayerSettings", "<field>": value, ...};
-// - a prefab: {"name": "...", "active", "layer", "tag", "position", "rotation", "scale",
-//   "components": [{"type": "UIScreen", "enabled": bool, "<field>": value}], "children": [ ... ]};
+// - a prefab: {"name": "...", "active", "layer", "tag", "position", "rotation",
+//   "components": [{"type": "UIScreen", "<field>": value}], "children": [ ... ]};
 // - field values as Unity serializes them: public and [SerializeField] fields, enums by name,
 //   [Serializable] classes and Unity structs as objects, lists as arrays, a reference inside the
 //   prefab as the path of its GameObject from the root ("" is the root), a reference to another
@@ -69,7 +69,7 @@ namespace UnityEngine
             GameObject root = BuildGameObject(a_Root, null, a_Name, pending);
             context.m_Root = root;
             foreach (KeyValuePair<Component, JsonElement> pair in pending)
-                FillFields(pair.Key, pair.Value, context, "type", "enabled");
+                FillFields(pair.Key, pair.Value, context, "type");
             return root;
         }
 
@@ -93,16 +93,10 @@ namespace UnityEngine
                     case "tag": go.tag = property.Value.GetString(); break;
                     case "position": go.transform.localPosition = (Vector3)ReadValue(property.Value, typeof(Vector3), null); break;
                     case "rotation": go.transform.localRotation = (Quaternion)ReadValue(property.Value, typeof(Quaternion), null); break;
-                    case "scale": go.transform.localScale = (Vector3)ReadValue(property.Value, typeof(Vector3), null); break;
                     case "components":
                         foreach (JsonElement component in property.Value.EnumerateArray())
                         {
-                            Type type = TypeOf(component);
-                            Component c = Engine.CreateComponent(type, go);
-                            JsonElement enabled;
-                            if (component.TryGetProperty("enabled", out enabled) && c is Behaviour)
-                                ((Behaviour)c).enabled = enabled.GetBoolean();
-                            a_Pending.Add(new KeyValuePair<Component, JsonElement>(c, component));
+                            a_Pending.Add(new KeyValuePair<Component, JsonElement>(Engine.CreateComponent(TypeOf(component), go), component));
                         }
                         break;
                     default: throw new InvalidDataException("unknown key '" + property.Name + "' on GameObject '" + name + "'");
@@ -140,8 +134,6 @@ namespace UnityEngine
 
         static object ReadValue(JsonElement a_Element, Type a_Type, Context a_Context)
         {
-            if (a_Element.ValueKind == JsonValueKind.Null)
-                return a_Type.IsValueType ? Activator.CreateInstance(a_Type) : null;
             if (typeof(Object).IsAssignableFrom(a_Type))
                 return ReadReference(a_Element, a_Type, a_Context);
             if (a_Type == typeof(string))
@@ -149,7 +141,7 @@ namespace UnityEngine
             if (a_Type == typeof(bool))
                 return a_Element.GetBoolean();
             if (a_Type.IsEnum)
-                return a_Element.ValueKind == JsonValueKind.String ? Enum.Parse(a_Type, a_Element.GetString()) : Enum.ToObject(a_Type, a_Element.GetInt64());
+                return Enum.Parse(a_Type, a_Element.GetString());
             if (a_Type.IsPrimitive)
                 return Convert.ChangeType(a_Element.GetDouble(), a_Type);
             if (a_Type.IsArray)
@@ -186,7 +178,7 @@ namespace UnityEngine
                     throw new InvalidDataException("no asset '" + path.GetString() + "' of type " + a_Type.Name);
                 return asset;
             }
-            if (a_Context == null || a_Context.m_Root == null)
+            if (a_Context.m_Root == null)
                 throw new InvalidDataException("a path reference outside a prefab");
             string relative = a_Element.GetString();
             Transform target = relative.Length == 0 ? a_Context.m_Root.transform : a_Context.m_Root.transform.Find(relative);

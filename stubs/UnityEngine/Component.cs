@@ -1,7 +1,5 @@
 // Stand-in for Unity's Component and Behaviour: a part of a GameObject, with the Unity 4 shortcuts
 // (collider, rigidbody, renderer, animation, camera) and the GameObject's lookups.
-using System;
-
 namespace UnityEngine
 {
     public class Component : Object

@@ -281,11 +281,17 @@ namespace UnityEngine
             foreach (GameObject go in SceneObjects())
                 if (go.transform.parent == null && !go.m_DontDestroyOnLoad && !go.m_Destroyed)
                     DestroyNow(go);
-            Application.loadedLevelName = level;
-            Action builder;
-            if (s_LevelBuilders.TryGetValue(level, out builder))
-                builder();
+            BuildLevel(level);
             operation.m_IsDone = true;
+        }
+
+        /// <summary>The level is the loaded one; the builder registered for it, if any, builds its scene.</summary>
+        internal static void BuildLevel(string a_Name)
+        {
+            Application.loadedLevelName = a_Name;
+            Action builder;
+            if (s_LevelBuilders.TryGetValue(a_Name, out builder))
+                builder();
         }
         #endregion
 

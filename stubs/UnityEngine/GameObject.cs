@@ -14,8 +14,6 @@ namespace UnityEngine
         bool m_ActiveSelf = true;
         readonly Transform m_Transform;
 
-        public GameObject(string name) : this(name, false) { }
-
         public GameObject(string name, params Type[] components) : this(name, false)
         {
             foreach (Type t in components)

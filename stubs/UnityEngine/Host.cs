@@ -37,10 +37,7 @@ namespace UnityEngine
         /// <summary>Loads the first level at once, as the player does at start.</summary>
         public static void StartLevel(string a_Name)
         {
-            Application.loadedLevelName = a_Name;
-            Action builder;
-            if (Engine.s_LevelBuilders.TryGetValue(a_Name, out builder))
-                builder();
+            Engine.BuildLevel(a_Name);
         }
 
         public static void RunFrame()

@@ -1,6 +1,5 @@
 // Stand-in for Unity's MonoBehaviour: the base of the game's scripts. Messages are found by name
 // (see Engine); coroutines and Invoke run on the engine's frames.
-using System;
 using System.Collections;
 using System.Reflection;
 

@@ -112,15 +112,8 @@ namespace UnityEngine
         {
             List<Object> result = new List<Object>();
             foreach (GameObject go in Engine.SceneObjects())
-            {
-                if (!go.activeInHierarchy)
-                    continue;
-                if (type.IsInstanceOfType(go))
-                    result.Add(go);
-                foreach (Component c in go.m_Components)
-                    if (type.IsInstanceOfType(c))
-                        result.Add(c);
-            }
+                if (go.activeInHierarchy)
+                    Resources.AddMatching(go, type, result);
             return result.ToArray();
         }
     }

@@ -25,11 +25,8 @@ namespace UnityEngine
                 loaded = AssetReader.Read(file + ".json", Path.GetFileName(path));
             else if (File.Exists(file + ".bytes") || File.Exists(file + ".txt"))
             {
-                TextAsset text = new TextAsset();
-                text.name = Path.GetFileName(path);
-                text.m_Bytes = File.ReadAllBytes(File.Exists(file + ".bytes") ? file + ".bytes" : file + ".txt");
-                loaded = text;
-                s_Assets.Add(text);
+                loaded = new TextAsset(Path.GetFileName(path), File.ReadAllBytes(File.Exists(file + ".bytes") ? file + ".bytes" : file + ".txt"));
+                s_Assets.Add(loaded);
             }
             else
                 return null;
@@ -73,7 +70,8 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        static void AddMatching(GameObject a_Go, Type a_Type, List<Object> a_Result)
+        /// <summary>The GameObject and its live components of that type (also for FindObjectsOfType).</summary>
+        internal static void AddMatching(GameObject a_Go, Type a_Type, List<Object> a_Result)
         {
             if (a_Type.IsInstanceOfType(a_Go))
                 a_Result.Add(a_Go);

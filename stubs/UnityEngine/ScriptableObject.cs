@@ -17,7 +17,13 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
-        internal byte[] m_Bytes = new byte[0];
+        readonly byte[] m_Bytes;
+
+        internal TextAsset(string a_Name, byte[] a_Bytes)
+        {
+            name = a_Name;
+            m_Bytes = a_Bytes;
+        }
 
         public byte[] bytes { get { return m_Bytes; } }
 
