@@ -14,7 +14,7 @@ namespace UnityEngine
 
         public bool isPlaying
         {
-            get { return m_Playing && clip != null && (loop || Time.unscaledTime - m_StartTime < clip.length); }
+            get { return m_Playing && clip != null && (loop || Time.realtimeSinceStartup - m_StartTime < clip.length); }
         }
 
         public void Play()
@@ -25,7 +25,7 @@ namespace UnityEngine
         public void PlayDelayed(float delay)
         {
             m_Playing = true;
-            m_StartTime = Time.unscaledTime + delay;
+            m_StartTime = Time.realtimeSinceStartup + delay;
         }
 
         public void Stop()

@@ -36,41 +36,16 @@ namespace UnityEngine
             return n < 1e-12f ? identity : new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
         }
 
-        // A rotation whose z axis is forward and whose y axis is as close to up as it can be.
-        // A zero forward gives identity.
+        // A rotation whose z axis is forward and whose y axis is as close to up as it can be (a pitch
+        // then a yaw, no roll). A zero forward gives identity.
         public static Quaternion LookRotation(Vector3 forward)
         {
-            if (forward.sqrMagnitude < 1e-12f)
+            float length = forward.magnitude;
+            if (length < 1e-6f)
             {
                 return identity;
             }
-            Vector3 f = forward / forward.magnitude;
-            Vector3 r = Vector3.Cross(Vector3.up, f);
-            if (r.sqrMagnitude < 1e-12f)
-            {
-                r = Vector3.Cross(Math.Abs(f.x) < 0.9f ? new Vector3(1f, 0f, 0f) : new Vector3(0f, 0f, 1f), f);
-            }
-            r = r / r.magnitude;
-            Vector3 u = Vector3.Cross(f, r);
-            float trace = r.x + u.y + f.z;
-            float s;
-            if (trace > 0f)
-            {
-                s = (float)Math.Sqrt(trace + 1f) * 2f;
-                return new Quaternion((u.z - f.y) / s, (f.x - r.z) / s, (r.y - u.x) / s, 0.25f * s);
-            }
-            if (r.x > u.y && r.x > f.z)
-            {
-                s = (float)Math.Sqrt(1f + r.x - u.y - f.z) * 2f;
-                return new Quaternion(0.25f * s, (u.x + r.y) / s, (f.x + r.z) / s, (u.z - f.y) / s);
-            }
-            if (u.y > f.z)
-            {
-                s = (float)Math.Sqrt(1f + u.y - r.x - f.z) * 2f;
-                return new Quaternion((u.x + r.y) / s, 0.25f * s, (f.y + u.z) / s, (f.x - r.z) / s);
-            }
-            s = (float)Math.Sqrt(1f + f.z - r.x - u.y) * 2f;
-            return new Quaternion((f.x + r.z) / s, (f.y + u.z) / s, 0.25f * s, (r.y - u.x) / s);
+            return Euler((float)(-Math.Asin(forward.y / length) * 180.0 / Math.PI), (float)(Math.Atan2(forward.x, forward.z) * 180.0 / Math.PI), 0f);
         }
 
         private static Quaternion AngleAxis(float degrees, float ax, float ay, float az)

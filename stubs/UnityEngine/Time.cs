@@ -6,7 +6,6 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static float unscaledTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
         public static int frameCount { get; internal set; }
@@ -16,7 +15,6 @@ namespace UnityEngine
         {
             frameCount++;
             unscaledDeltaTime = a_Step;
-            unscaledTime += a_Step;
             realtimeSinceStartup += a_Step;
             deltaTime = a_Step * timeScale;
             time += deltaTime;
@@ -24,7 +22,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
+            time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
             frameCount = 0;
             timeScale = 1f;
         }

@@ -32,11 +32,6 @@ namespace UnityEngine
             get { return new Vector3(0f, 0f, 1f); }
         }
 
-        public static Vector3 up
-        {
-            get { return new Vector3(0f, 1f, 0f); }
-        }
-
         public float sqrMagnitude
         {
             get { return x * x + y * y + z * z; }
