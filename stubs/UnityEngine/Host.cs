@@ -1,5 +1,5 @@
 // Not Unity API: the small host API of the engine stand-in, for the start (example/) and the tests.
-// It does the engine's part: sets the folders, loads the first level, runs frames, presses keys and
+// It does the engine's part: sets the persistent data folder, loads the first level, runs frames, presses keys and
 // resets the engine between tests.
 using System;
 
@@ -21,12 +21,6 @@ namespace UnityEngine
         public static string AndroidApplicationLabel = "";
         public static string AndroidVersionName = "";
 
-        public static string ResourcesRoot
-        {
-            get { return Resources.s_Root; }
-            set { Resources.s_Root = value; }
-        }
-
         /// <summary>Forgets every object, asset, routine, level builder and the time.</summary>
         public static void Reset()
         {
@@ -43,10 +37,7 @@ namespace UnityEngine
         /// <summary>Loads the first level at once, as the player does at start.</summary>
         public static void StartLevel(string a_Name)
         {
-            Application.loadedLevelName = a_Name;
-            Action builder;
-            if (Engine.s_LevelBuilders.TryGetValue(a_Name, out builder))
-                builder();
+            Engine.BuildLevel(a_Name);
         }
 
         public static void RunFrame()

@@ -1,6 +1,5 @@
 // Stand-in for Unity's MonoBehaviour: the base of the game's scripts. Messages are found by name
 // (see Engine); coroutines and Invoke run on the engine's frames.
-using System;
 using System.Collections;
 using System.Reflection;
 
@@ -65,21 +64,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time)
         {
             Engine.ScheduleInvoke(this, methodName, time);
-        }
-
-        public void CancelInvoke()
-        {
-            Engine.CancelInvoke(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Engine.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Engine.IsInvoking(this, methodName);
         }
     }
 }

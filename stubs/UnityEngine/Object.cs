@@ -81,14 +81,9 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            Destroy(obj, 0f);
-        }
-
-        public static void Destroy(Object obj, float t)
-        {
             if (IsNull(obj))
                 return;
-            Engine.ScheduleDestroy(obj, t);
+            Engine.ScheduleDestroy(obj);
         }
 
         public static void DestroyImmediate(Object obj)
@@ -96,11 +91,6 @@ namespace UnityEngine
             if (IsNull(obj))
                 return;
             Engine.DestroyNow(obj);
-        }
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            DestroyImmediate(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -122,15 +112,8 @@ namespace UnityEngine
         {
             List<Object> result = new List<Object>();
             foreach (GameObject go in Engine.SceneObjects())
-            {
-                if (!go.activeInHierarchy)
-                    continue;
-                if (type.IsInstanceOfType(go))
-                    result.Add(go);
-                foreach (Component c in go.m_Components)
-                    if (type.IsInstanceOfType(c))
-                        result.Add(c);
-            }
+                if (go.activeInHierarchy)
+                    Resources.AddMatching(go, type, result);
             return result.ToArray();
         }
     }

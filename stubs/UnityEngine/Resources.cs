@@ -12,8 +12,8 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
         static readonly List<Object> s_Assets = new List<Object>();
 
-        /// <summary>The folder that holds the game's Resources files (host set-up; by default beside the program).</summary>
-        internal static string s_Root = Path.Combine(AppContext.BaseDirectory, "Resources");
+        /// <summary>The folder that holds the game's Resources files, beside the program.</summary>
+        static readonly string s_Root = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         public static Object Load(string path)
         {
@@ -25,11 +25,8 @@ namespace UnityEngine
                 loaded = AssetReader.Read(file + ".json", Path.GetFileName(path));
             else if (File.Exists(file + ".bytes") || File.Exists(file + ".txt"))
             {
-                TextAsset text = new TextAsset();
-                text.name = Path.GetFileName(path);
-                text.m_Bytes = File.ReadAllBytes(File.Exists(file + ".bytes") ? file + ".bytes" : file + ".txt");
-                loaded = text;
-                s_Assets.Add(text);
+                loaded = new TextAsset(Path.GetFileName(path), File.ReadAllBytes(File.Exists(file + ".bytes") ? file + ".bytes" : file + ".txt"));
+                s_Assets.Add(loaded);
             }
             else
                 return null;
@@ -73,7 +70,8 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        static void AddMatching(GameObject a_Go, Type a_Type, List<Object> a_Result)
+        /// <summary>The GameObject and its live components of that type (also for FindObjectsOfType).</summary>
+        internal static void AddMatching(GameObject a_Go, Type a_Type, List<Object> a_Result)
         {
             if (a_Type.IsInstanceOfType(a_Go))
                 a_Result.Add(a_Go);
@@ -86,21 +84,6 @@ namespace UnityEngine
         internal static void AddAsset(Object a_Asset)
         {
             s_Assets.Add(a_Asset);
-        }
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
-            foreach (KeyValuePair<string, Object> pair in new List<KeyValuePair<string, Object>>(s_Loaded))
-                if (pair.Value == assetToUnload)
-                    s_Loaded.Remove(pair.Key);
-        }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            AsyncOperation operation = new AsyncOperation();
-            operation.m_IsDone = true;
-            operation.m_Progress = 1f;
-            return operation;
         }
 
         internal static void UnloadAll()

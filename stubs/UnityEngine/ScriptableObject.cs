@@ -8,12 +8,7 @@ namespace UnityEngine
     {
         public static T CreateInstance<T>() where T : ScriptableObject
         {
-            return (T)CreateInstance(typeof(T));
-        }
-
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            ScriptableObject instance = (ScriptableObject)Activator.CreateInstance(type, true);
+            T instance = (T)Activator.CreateInstance(typeof(T), true);
             Engine.SendMessage(instance, "Awake");
             Engine.SendMessage(instance, "OnEnable");
             return instance;
@@ -22,15 +17,16 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
-        internal byte[] m_Bytes = new byte[0];
+        readonly byte[] m_Bytes;
+
+        internal TextAsset(string a_Name, byte[] a_Bytes)
+        {
+            name = a_Name;
+            m_Bytes = a_Bytes;
+        }
 
         public byte[] bytes { get { return m_Bytes; } }
 
         public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
-
-        public override string ToString()
-        {
-            return text;
-        }
     }
 }
