@@ -389,14 +389,20 @@ namespace UnityEngine
             return result;
         }
 
+        /// <summary>Marks an object (and a GameObject's components) destroyed, with no message: a reset.</summary>
+        internal static void Forget(Object a_Object)
+        {
+            GameObject go = a_Object as GameObject;
+            if (go != null)
+                foreach (Component c in go.m_Components)
+                    c.m_Destroyed = true;
+            a_Object.m_Destroyed = true;
+        }
+
         internal static void Reset()
         {
             foreach (GameObject go in s_Scene)
-            {
-                go.m_Destroyed = true;
-                foreach (Component c in go.m_Components)
-                    c.m_Destroyed = true;
-            }
+                Forget(go);
             s_Scene.Clear();
             foreach (Coroutine c in s_Coroutines.ToArray())
                 c.m_Done = true;

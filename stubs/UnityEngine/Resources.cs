@@ -89,12 +89,7 @@ namespace UnityEngine
         internal static void UnloadAll()
         {
             foreach (Object asset in s_Assets)
-            {
-                asset.m_Destroyed = true;
-                if (asset is GameObject)
-                    foreach (Component c in ((GameObject)asset).m_Components)
-                        c.m_Destroyed = true;
-            }
+                Engine.Forget(asset);
             s_Assets.Clear();
             s_Loaded.Clear();
         }
