@@ -26,12 +26,7 @@ public class AssetBundleTests : EngineTest
     /// <summary>Starts (or restarts) the program: ProfileManager, then ResourcesLoader reading its catalogue.</summary>
     ResourcesLoader Boot()
     {
-        Host.Reset();
-        ResetGameStatics();
-        GameObject managers = new GameObject("Managers");
-        UnityEngine.Object.DontDestroyOnLoad(managers);
-        managers.AddComponent<ProfileManager>();
-        ResourcesLoader loader = managers.AddComponent<ResourcesLoader>();
+        ResourcesLoader loader = Restart().AddComponent<ResourcesLoader>();
         loader.LoadConfig();
         ResourcesLoader.OnAssetBundleError += (error, file, message) => m_Errors.Add(error + " " + file);
         return loader;

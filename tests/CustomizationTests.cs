@@ -15,9 +15,7 @@ public class CustomizationTests : EngineTest
 
 	public CustomizationTests()
 	{
-		GameObject managers = new GameObject("Managers");
-		managers.AddComponent<ProfileManager>();
-		m_Profile = managers.AddComponent<PlayerProfileManager>();
+		m_Profile = Managers().AddComponent<PlayerProfileManager>();
 	}
 
 	/// <summary>The hero as the scene has it: its prefab instantiated, then a frame for its Start.</summary>

@@ -29,6 +29,26 @@ public abstract class EngineTest : IDisposable
     /// the registered RData loaders, the RData cache and table, the save system, the ResourcesLoader's
     /// and the Messenger's listeners, the live enemies and the arena gates.
     /// </summary>
+    /// <summary>
+    /// Starts (or restarts) the program: a reset engine and game statics, then the boot scene's
+    /// "Managers" GameObject, kept across levels, with ProfileManager first.
+    /// </summary>
+    protected static GameObject Restart()
+    {
+        Host.Reset();
+        ResetGameStatics();
+        return Managers();
+    }
+
+    /// <summary>The boot scene's "Managers" GameObject, kept across levels, with ProfileManager first.</summary>
+    protected static GameObject Managers()
+    {
+        GameObject managers = new GameObject("Managers");
+        UnityEngine.Object.DontDestroyOnLoad(managers);
+        managers.AddComponent<BelmeZa.ProfileManager>();
+        return managers;
+    }
+
     protected static void ResetGameStatics()
     {
         Type data = typeof(BelmeZa.Data);

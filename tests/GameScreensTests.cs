@@ -21,7 +21,7 @@ public class GameScreensTests : EngineTest
 	public GameScreensTests()
 	{
 		Host.StartLevel("Boot");
-		m_Profile = Managers();
+		m_Profile = Managers().AddComponent<PlayerProfileManager>();
 		new GameObject("ApplicationManager").AddComponent<ApplicationManager>();
 		new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
 		new GameObject("Script").AddComponent<HeroSelectorLevel>();
@@ -33,14 +33,6 @@ public class GameScreensTests : EngineTest
 		m.m_LoadingLayer = new ScreenManager.Layer(3);
 		m.m_DefaultScreenScene = new RData("", "Boot", typeof(Object));
 		go.SetActive(true);
-	}
-
-	/// <summary>The save system and the player data, as the boot scene's "Managers" holds them.</summary>
-	static PlayerProfileManager Managers()
-	{
-		GameObject managers = new GameObject("Managers");
-		managers.AddComponent<ProfileManager>();
-		return managers.AddComponent<PlayerProfileManager>();
 	}
 
 	static RData R(SCREEN a_Screen) { return a_Screen.ToRData(); }
@@ -308,9 +300,7 @@ public class GameScreensTests : EngineTest
 		ProfileManager.Instance.SelectProfile("Guest");
 		Assert.Equal(HEROES.ONUA_EARTH_SPECIAL, m_Profile.GetCurrentHero());
 
-		Host.Reset();
-		ResetGameStatics();
-		PlayerProfileManager profile = Managers();
+		PlayerProfileManager profile = Restart().AddComponent<PlayerProfileManager>();
 		Assert.True(File.Exists(Path.Combine(m_DataPath, "User", "Guest", "PlayerProfile_Ad.svg")));
 		Assert.Equal(HEROES.ONUA_EARTH_SPECIAL, profile.GetCurrentHero());
 		Assert.True(profile.IsBossBeaten(Boss.SkullBasher, HEROES.LEWA_JUNGLE));

@@ -33,11 +33,7 @@ public class SaveTests : EngineTest
     /// <summary>Starts (or restarts) the program: the boot scene's managers, ProfileManager first.</summary>
     ProfileManager Boot()
     {
-        Host.Reset();
-        ResetGameStatics();
-        GameObject managers = new GameObject("Managers");
-        UnityEngine.Object.DontDestroyOnLoad(managers);
-        return managers.AddComponent<ProfileManager>();
+        return Restart().GetComponent<ProfileManager>();
     }
 
     static bool Contains(byte[] a_Bytes, string a_Text)
