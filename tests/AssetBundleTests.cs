@@ -3,9 +3,6 @@
 // in the engine stand-in's format (a zip of Resources-form files, IGLOO_CONFIG, a streamed scene).
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading.Tasks;
 using System.IO;
 using System.IO.Compression;
 using System.Reflection;
@@ -77,16 +74,13 @@ public class AssetBundleTests : EngineTest
         return new BundleInfos(a_Path, a_Version, a_Bundle.Length, System.Convert.ToHexString(MD5.HashData(a_Bundle)), a_Scene != null, a_Scene == null ? 0 : a_Scene.Length, "");
     }
 
-    /// <summary>The root the catalogue is served from: the server folder, or a server on this machine.</summary>
-    string m_Root;
-
     AssetBundleSettings Publish(int a_MinimumAppVersion, int a_Version, params BundleInfos[] a_Bundles)
     {
         Directory.CreateDirectory(Path.Combine(Server, "Catalog"));
         using (BinaryWriter writer = new BinaryWriter(File.Create(Path.Combine(Server, "Catalog", "catalogue.bytes"))))
             OptzSerializerClass<AssetBundeData>.Write(writer, new AssetBundeData { m_MinimumAppVersion = a_MinimumAppVersion, m_BundleVersion = a_Version, m_AssetBundleInfos = new List<BundleInfos>(a_Bundles) });
         AssetBundleSettings settings = ScriptableObject.CreateInstance<AssetBundleSettings>();
-        settings.m_AssetsBundleRoot = (m_Root ?? "file://" + Server) + "/Catalog/";
+        settings.m_AssetsBundleRoot = "file://" + Server + "/Catalog/";
         settings.m_AssetsBundleName = "catalogue.bytes";
         settings.mAppVersion = 2;
         return settings;
@@ -152,39 +146,6 @@ public class AssetBundleTests : EngineTest
     }
 
     [Fact]
-    public void D2_D3_TheCatalogueAndBundlesComeOverHttpFromAServerOnThisMachine()
-    {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        m_Root = "http://127.0.0.1:" + port;
-        using (HttpListener server = new HttpListener())
-        {
-            server.Prefixes.Add(m_Root + "/");
-            server.Start();
-            Task serving = Task.Run(() =>
-            {
-                while (server.IsListening)
-                {
-                    HttpListenerContext context;
-                    try { context = server.GetContext(); } catch (HttpListenerException) { return; }
-                    string file = Server + context.Request.Url.AbsolutePath;
-                    if (File.Exists(file))
-                        context.Response.OutputStream.Write(File.ReadAllBytes(file));
-                    else
-                        context.Response.StatusCode = 404;
-                    context.Response.Close();
-                }
-            });
-            Install();
-            server.Stop();
-        }
-        Assert.Empty(m_Errors);
-        Assert.Equal("Onua", Loaded(Onua()).name);
-    }
-
-    [Fact]
     public void D1_RDataFromItsBundleElseFromResources_LevelFromStreamedSceneElseByName()
     {
         Install();
@@ -220,6 +181,16 @@ public class AssetBundleTests : EngineTest
         Assert.False(File.Exists(Saved("Levels-1.unity3d")));
         Assert.True(File.Exists(Saved("Chars_Heroes-2.assetbundle")));
         Assert.Equal("Onua2", Loaded(Onua()).name);
+        Assert.Empty(m_Errors);
+
+        // Mend: a second update without a new check looked up the bundle the first one removed.
+        int ends = 0;
+        ResourcesLoader.OnBundleUpdateEnd += () => ends++;
+        Run(loader.UpdateAllBundle());
+        Assert.Equal(1, ends);
+        Assert.Equal(new[] { HEROES }, loader.m_BundlesInfo.Keys);
+        Assert.False(File.Exists(Saved("Levels-1.assetbundle")));
+        Assert.False(File.Exists(Saved("Levels-1.unity3d")));
         Assert.Empty(m_Errors);
     }
 

@@ -828,6 +828,12 @@ namespace BelmeZa
 			
 			foreach(string key in m_BundlesInfoToRemove)
 			{
+				// already removed by an earlier update of the same check
+				if(!m_BundlesInfo.ContainsKey(key))
+				{
+					continue;
+				}
+				
 				// the file is saved under the bundle's path, not its key
 				string fName = m_BundlesInfo[key].m_Path.Replace("/","_");
 				m_BundlesInfo.Remove(key);
