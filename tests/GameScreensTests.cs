@@ -55,6 +55,13 @@ public class GameScreensTests : EngineTest
 
 	static string Label(UIScreen a_Screen, string a_Path) { return a_Screen.transform.Find("Camera/" + a_Path).GetComponent<UILabel>().text; }
 
+	/// <summary>The title and text of the completion popup on screen.</summary>
+	static string[] PopupTexts()
+	{
+		UIScreen popup = GameObject.Find("PopUp").GetComponent<UIScreen>();
+		return new[] { Label(popup, "Title"), Label(popup, "Text") };
+	}
+
 	static void KillAll(BossKillHeroInfo a_Info)
 	{
 		for (Boss b = Boss.SkullSpider; b <= Boss.SkullGrinder; b++)
@@ -108,7 +115,7 @@ public class GameScreensTests : EngineTest
 		Host.RunFor(0.5f);
 		Assert.True(Active(selector, "FullScreen/Trophies/GrinderOn"));
 		Assert.True(m.ContainsScreen(R(SCREEN.POP_UP)));
-		Assert.Equal("campaign_title", ApplicationManager.Instance.m_FinalPopupTitle);
+		Assert.Equal(new[] { "Campaign complete", "This hero has beaten every boss." }, PopupTexts());
 		Assert.True(m_Profile.GetBossKillInfo(HEROES.TAHU_FIRE).HasSeenEveryoneToken());
 		Press("Close");
 		Host.RunFor(0.5f);
@@ -124,8 +131,8 @@ public class GameScreensTests : EngineTest
 			KillAll(m_Profile.GetBossKillInfo((HEROES)i));
 		Press("Right");
 		Host.RunFor(0.5f);
-		Assert.Equal("firstend_title", ApplicationManager.Instance.m_FinalPopupTitle);
 		Assert.True(m.ContainsScreen(R(SCREEN.POP_UP)));
+		Assert.Equal(new[] { "The end", "Every hero has beaten every boss." }, PopupTexts());
 	}
 
 	[Fact]
@@ -213,6 +220,9 @@ public class GameScreensTests : EngineTest
 	[Fact]
 	public void G3_PopupsShowTheirMessageAndAnswerTheCallback()
 	{
+		// A message wins over the completion keys left on ApplicationManager.
+		ApplicationManager.Instance.m_FinalPopupTitle = "campaign_title";
+		ApplicationManager.Instance.m_FinalPopupDescription = "campaign_description";
 		UIScreen popup = Show(R(SCREEN.POP_UP), "Saved");
 		Assert.Equal("Saved", Label(popup, "Text"));
 		Press("Close");
