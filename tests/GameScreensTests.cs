@@ -215,6 +215,10 @@ public class GameScreensTests : EngineTest
 		Assert.Equal("Water_Background", second.spriteName);
 		Host.RunFrames(110);
 		Assert.Equal(new[] { 0f, 1f }, new[] { first.alpha, second.alpha });
+		// The blacksmith's sprite, not its atlas's name.
+		background.SwapBackground(ELEMENTS.BLACKSMITH);
+		Assert.Equal("Ekimu_Background", second.spriteName);
+		Assert.Equal("HeroSelector_Ekimu_Background_Atlas", second.atlasName);
 	}
 
 	[Fact]
@@ -290,6 +294,15 @@ public class GameScreensTests : EngineTest
 		Host.RunFrame();
 		Assert.Equal("UHD", retina.CurrentDefUsed);
 		Assert.Same(hd, NGUIRetinaManager.ConvertRDataToCurrenDef(hd));
+
+		// Below every range: the definition whose bottom is closest above.
+		Object.DestroyImmediate(retina.gameObject);
+		((NGUIRetinaSettings)Resources.Load("Configs/RetinaConfig")).m_Resolutions[0].m_MinHeight = 300;
+		Screen.SetResolution(400, 200, true);
+		retina = new GameObject("Retina").AddComponent<NGUIRetinaManager>();
+		Host.RunFrame();
+		Assert.Equal("SD", retina.CurrentDefUsed);
+		Assert.Equal(200f / 384f, retina.GetPixelSize(0, ""));
 	}
 
 	[Fact]

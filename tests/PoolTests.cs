@@ -133,6 +133,16 @@ public class PoolTests : EngineTest
     }
 
     [Fact]
+    public void GetObjectForType_BeforeTheLoadOrWithNoCopyAtAll_IsNull()
+    {
+        m_Pool.AddPrefabToPool(Enemy(), null, 0);
+        Assert.Null(m_Pool.GetObjectForType(NAME));
+        Host.RunFrames(10);
+        Assert.Null(m_Pool.GetObjectForType(NAME, true));
+        Assert.Equal(NAME, m_Pool.GetObjectForType(NAME).name);
+    }
+
+    [Fact]
     public void P3_PoolObject_ParksCopyForReuse()
     {
         Fill(1);

@@ -57,6 +57,25 @@ public class StateMachineTests : EngineTest
 		Assert.Equal((int)S.Idle, machine.CurrentState);
 	}
 
+	enum Sparse { PreProcess = 10, Intro = 20 }
+
+	[Fact]
+	public void StateMachineAnimation_EntersAndLeavesStatesWhateverTheirValues()
+	{
+		GameObject go = new GameObject("Machine");
+		Test_PreProcess preProcess = go.AddComponent<Test_PreProcess>();
+		Test_Intro intro = go.AddComponent<Test_Intro>();
+		StateMachineAnimation machine = go.AddComponent<StateMachineAnimation>();
+		machine.AddState(Sparse.PreProcess, Sparse.Intro);
+		machine.AddTransitionState(Sparse.PreProcess, Sparse.Intro, delegate() { return true; });
+		machine.InitStateMachine(Sparse.PreProcess, "Test_");
+		Assert.True(preProcess.enabled);
+		Host.RunFrame();
+		Assert.Equal((int)Sparse.Intro, machine.CurrentState);
+		Assert.False(preProcess.enabled);
+		Assert.True(intro.enabled);
+	}
+
 	[Fact]
 	public void DemoStateMachine_EntersPreProcessAndIsSentOnToOutro()
 	{
@@ -125,5 +144,17 @@ public class StateMachineTests : EngineTest
 		go.GetComponent<AllalorAnimation>().PlayAnim(a => calls.Add(Time.time));
 		Host.RunFor(4f);
 		Assert.InRange(Assert.Single(calls), a_End, a_End + 0.1f);
+	}
+
+	[Fact]
+	public void AllalorAnimation_PlayedAgainBeforeItsEnd_CallsBackOnce()
+	{
+		AllalorAnimation animation = Spawn("AllalorAnimation").GetComponent<AllalorAnimation>();
+		List<float> calls = new List<float>();
+		animation.PlayAnim(a => calls.Add(Time.time));
+		Host.RunFor(0.5f);
+		animation.PlayAnim(a => calls.Add(Time.time));
+		Host.RunFor(4f);
+		Assert.InRange(Assert.Single(calls), 1f, 1.1f);
 	}
 }

@@ -1461,6 +1461,13 @@ using UnityEngine;
         private void UpdateInputLayers_OnAddScreen(Layer a_Layer, ScreenInfos a_Screen, int a_InsertPosition) {
             bool canInput = true;
             int layerIndex = m_Layer.FindIndex((l) => { return l.ID == a_Layer.m_LayerID; });
+            // A layer missing from the settings has no input ordering: its screen takes input.
+            if (layerIndex < 0) {
+                if (a_Screen.m_UIScreen) {
+                    ChangeScreenInput(a_Screen, true);
+                }
+                return;
+            }
             for (int i = layerIndex + 1; i < m_Layer.Count; i++) {
                 if (m_Layer[i].m_BlockInputs && m_CurrentScreens.ContainsKey(m_Layer[i].ID) && m_CurrentScreens[m_Layer[i].ID].Count > 0) {
 
@@ -1512,12 +1519,13 @@ using UnityEngine;
                 int layerIndex = m_Layer.FindIndex((l) => { return l.ID == a_Layer.m_LayerID; });
                 // Count is still taken before removal, so a count above 1 means at least one
                 // screen stays.
-                if (m_CurrentScreens[a_Layer.m_LayerID].Count > 1 && m_Layer[layerIndex].m_InputOnTopOnly) {
+                // A layer missing from the settings (index -1) has no input ordering.
+                if (layerIndex >= 0 && m_CurrentScreens[a_Layer.m_LayerID].Count > 1 && m_Layer[layerIndex].m_InputOnTopOnly) {
                     int indexOf = m_CurrentScreens[a_Layer.m_LayerID].FindIndex((s) => { return s == a_Screen; });
                     if (indexOf == m_CurrentScreens[a_Layer.m_LayerID].Count - 1) {
                         ChangeScreenInput(m_CurrentScreens[a_Layer.m_LayerID][indexOf - 1], true);
                     }
-                } else if (m_CurrentScreens[a_Layer.m_LayerID].Count == 1 && m_Layer[layerIndex].m_BlockInputs) {
+                } else if (layerIndex >= 0 && m_CurrentScreens[a_Layer.m_LayerID].Count == 1 && m_Layer[layerIndex].m_BlockInputs) {
                     for (int i = layerIndex - 1; i >= 0; i--) {
                         if (m_CurrentScreens.ContainsKey(m_Layer[i].ID)){
                             for (int j = m_CurrentScreens[m_Layer[i].ID].Count - 1; j >= 0; j--) {

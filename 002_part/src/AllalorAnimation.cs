@@ -52,7 +52,9 @@ public class AllalorAnimation : MonoBehaviour
                 m_LocalAnim.Play(a_NameAnimation);
                 m_CallbackEndAnim = a_CallbackEnd;
 
-                // Started by name, so StopCoroutine("CheckEndAnimation") can cancel the wait.
+                // Started by name, so StopCoroutine("CheckEndAnimation") can cancel the wait
+                // of an earlier call: one wait, one callback.
+                StopCoroutine("CheckEndAnimation");
                 StartCoroutine("CheckEndAnimation");
             }
         }
@@ -66,6 +68,7 @@ public class AllalorAnimation : MonoBehaviour
         }
 
         m_CallbackEndAnim = a_CallbackEnd;
+        StopCoroutine("CheckEndAnimation");
         StartCoroutine("CheckEndAnimation");
     }
 
@@ -85,8 +88,8 @@ public class AllalorAnimation : MonoBehaviour
     private System.Collections.IEnumerator CheckEndAnimation()
     {
         m_LocalAnimEnded = false;
-        // Polled once per frame.
-        while (m_LocalAnim.isPlaying == true)
+        // Polled once per frame; without an Animation there is no clip to wait for.
+        while (m_LocalAnim != null && m_LocalAnim.isPlaying == true)
         {
             yield return 0;
         }

@@ -111,7 +111,9 @@ public class CustomizationHandler : MonoBehaviour
 				
 		// Set even for the blacksmith, who receives no parts.
 		mDoneAddingParts = true;
-        // Adds a new MatCapSetter on every call.
+        // A new MatCapSetter covers the new parts; it replaces the one of an earlier call.
+        if (GetComponent<MatCapSetter>() != null)
+            Destroy(GetComponent<MatCapSetter>());
         gameObject.AddComponent<MatCapSetter>();
     }
     public List<GameObject> GetEquippedPartsList()

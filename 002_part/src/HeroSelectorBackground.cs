@@ -125,7 +125,7 @@ public class HeroSelectorBackground : UIScreen
                 case GameEnums.ELEMENTS.WATER:  return "Water_Background";
                 case GameEnums.ELEMENTS.STONE:  return "Stone_Background";
                 case GameEnums.ELEMENTS.JUNGLE: return "Jungle_Background";
-                case GameEnums.ELEMENTS.BLACKSMITH: return "HeroSelector_Ekimu_Background_Atlas";
+                case GameEnums.ELEMENTS.BLACKSMITH: return "Ekimu_Background";
                 // Unknown elements fall back to the fire sprite.
                 default:                        return "Fire_Background";
             }

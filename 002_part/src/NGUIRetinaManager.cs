@@ -66,6 +66,8 @@ public class NGUIRetinaManager : MonoSingleton<NGUIRetinaManager>
         // Landscape compares against the screen height, portrait against the width.
         int ResolutionUsed = (m_RetinaSetting.m_LanscapeOrientation == true) ? Screen.height : Screen.width;
         float DiffMax = float.PositiveInfinity;
+        float DiffMin = float.PositiveInfinity;
+        string DefAbove = string.Empty;
         if (m_RetinaSetting != null)
         {
             foreach (NGUIRetinaInfo nri in m_RetinaInfo)
@@ -88,6 +90,16 @@ public class NGUIRetinaManager : MonoSingleton<NGUIRetinaManager>
                     m_CurrentDefUsed = nri.m_ResolutionName;
                     return;
                 }
+                else if (nri.m_MinHeight - ResolutionUsed < DiffMin)
+                {
+                    DiffMin = nri.m_MinHeight - ResolutionUsed;
+                    DefAbove = nri.m_ResolutionName;
+                }
+            }
+            // A screen below every range takes the entry whose minimum is closest above it.
+            if (string.IsNullOrEmpty(m_CurrentDefUsed))
+            {
+                m_CurrentDefUsed = DefAbove;
             }
         }
     }

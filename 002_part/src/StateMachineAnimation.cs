@@ -241,16 +241,16 @@ public class StateMachineAnimation : UnityBehaviour {
             return;
         }
 
-        // State scripts are notified only for ids below the number of states. For example, four
-        // states with enum values 0 to 3 are all covered.
-        if(m_CurrentState < m_DicAssociationStateId.Count &&
+        // State scripts are notified for every added state, whatever its enum value; the first
+        // call has no current state to leave.
+        if(m_DicAssociationStateId.ContainsKey(m_CurrentState) &&
             m_DicAssociationStateId[m_CurrentState] != null &&
             m_DicAssociationStateId[m_CurrentState].m_StateScript != null)
         {
             m_DicAssociationStateId[m_CurrentState].m_StateScript.OnExit(a_NewState);
         }
 
-        if (a_NewState < m_DicAssociationStateId.Count &&
+        if (m_DicAssociationStateId.ContainsKey(a_NewState) &&
             m_DicAssociationStateId[a_NewState] != null &&
             m_DicAssociationStateId[a_NewState].m_StateScript != null)
         {

@@ -136,7 +136,12 @@ namespace BelmeZa
             else
             {
                 // Old controllers are moved to the transition dictionary and removed by
-                // AddAdditionalBanks after the new banks are ready.
+                // AddAdditionalBanks after the new banks are ready. Those still waiting there for
+                // an earlier load that has not ended are removed now, before the list is cleared.
+                foreach (RData name in new List<RData>(m_DicAudioControllerTransition.Keys))
+                {
+                    Internal_RemoveSoundController(name, m_DicAudioControllerTransition);
+                }
                 m_DicAudioControllerTransition.Clear();
 
                 foreach (KeyValuePair<RData, UnityEngine.Object> pair in m_DicAudioController)
@@ -240,7 +245,8 @@ namespace BelmeZa
                 return;
             }
 
-            if (!string.IsNullOrEmpty(a_RData.name) && !string.IsNullOrEmpty(a_Category))
+            // The category must be one of m_Category, which has a volume.
+            if (!string.IsNullOrEmpty(a_RData.name) && !string.IsNullOrEmpty(a_Category) && m_DicCategoryVolume.ContainsKey(a_Category))
             {
                 // Insert In CAT
                 if (m_DicPathPrefab.ContainsKey(a_RData))

@@ -309,14 +309,22 @@ namespace BelmeZa
 				else if(!a_OnlyPool)
 				{
 					// A new copy goes into the free list first. The activation below then moves it
-					// to the used list.
+					// to the used list. Before the prefab has loaded there is nothing to copy.
+					if(m_ObjectsPool[a_Name].m_Prefab == null)
+					{
+						return null;
+					}
 					freeObject = AddPrefabLoadedToPool(a_Name ,m_ObjectsPool[a_Name].m_Prefab);
 				}
 				else
 				{
 					// When nothing is free and growing is not allowed, the object taken longest
 					// ago is reused. Activation adds it again at the end of the used list, so the
-					// used count stays the same.
+					// used count stays the same. With none in use either, there is none to give.
+					if(m_ObjectsPool[a_Name].m_UsedPooledObjects.Count == 0)
+					{
+						return null;
+					}
 					freeObject = m_ObjectsPool[a_Name].m_UsedPooledObjects[0];
 					m_ObjectsPool[a_Name].m_UsedPooledObjects.Remove(freeObject);
 				}
@@ -430,7 +438,9 @@ namespace BelmeZa
 				// m_OffScreen is applied as a local offset under the manager.
 				a_Object.transform.localPosition 	= m_OffScreen;
 				
-				m_ObjectsPool[a_Object.name].m_FreePooledObjects.Add(a_Object);
+				// An object given back twice is listed once, so it is handed out once.
+				if(!m_ObjectsPool[a_Object.name].m_FreePooledObjects.Contains(a_Object))
+					m_ObjectsPool[a_Object.name].m_FreePooledObjects.Add(a_Object);
 				if(m_ObjectsPool[a_Object.name].m_UsedPooledObjects.Contains(a_Object))
 				{
 					m_ObjectsPool[a_Object.name].m_UsedPooledObjects.Remove(a_Object);
