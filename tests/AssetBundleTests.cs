@@ -109,6 +109,13 @@ public class AssetBundleTests : EngineTest
 
     static RData Onua() { return new RData("Prefabs/Heroes", "Onua", typeof(GameObject)); }
 
+    /// <summary>A manager before ResourcesLoader whose Awake already asks for ResourcesLoader.Instance.</summary>
+    class ReadsTheLoaderOnAwake : MonoBehaviour
+    {
+        public ResourcesLoader m_Found;
+        void Awake() { m_Found = ResourcesLoader.Instance; }
+    }
+
     static UnityEngine.Object Loaded(RData a_Data)
     {
         a_Data.Load();
@@ -269,6 +276,18 @@ public class AssetBundleTests : EngineTest
         Assert.Empty(m_Errors);
         Run(BelmeZa.Data.LoadLevel(new RData("", "Island", typeof(UnityEngine.Object))));
         Assert.NotNull(GameObject.Find("IslandGround"));
+
+        // Instance read before the loader's own Awake: still the registered loader, registered once.
+        Restart();
+        GameObject holder = new GameObject("Loader");
+        holder.SetActive(false);
+        ReadsTheLoaderOnAwake reader = holder.AddComponent<ReadsTheLoaderOnAwake>();
+        loader = holder.AddComponent<ResourcesLoader>();
+        holder.SetActive(true);
+        Assert.Same(loader, reader.m_Found);
+        loader.LoadConfig();
+        Assert.Equal("Onua", Loaded(Onua()).name);
+        Assert.False(Logged("you already have a manager"));
     }
 
     [Fact]

@@ -234,5 +234,12 @@ public class SaveTests : EngineTest
         ProfileManager.InstanceAdvanced.Register(a.Info("Web", "/", "A", false));
         Assert.True(ProfileManager.InstanceAdvanced.LoadDataFromFile("/", "Web", false));
         Assert.Equal(4, a.m_Value);
+
+        // A partial load reads that manager alone; the other keeps what it holds.
+        Counter b = new Counter { m_Value = 9 };
+        ProfileManager.InstanceAdvanced.Register(b.Info("Web", "/", "B", false));
+        a.m_Value = 0;
+        Assert.True(ProfileManager.InstanceAdvanced.LoadPartialFromFile("/", "Web", "A", false));
+        Assert.Equal(new[] { 4, 9 }, new[] { a.m_Value, b.m_Value });
     }
 }

@@ -132,11 +132,11 @@ namespace BelmeZa
         }
 
         /// <summary>
-        /// Every registered manager is loaded or reset, not just a_ManagerId.
+        /// Only a_ManagerId is loaded or reset; the other managers keep what they hold.
         /// </summary>
         public bool LoadPartialFromFile(string a_Path, string a_ManagerId, List<SaveMethodGlobal.RegisteredDataFile> a_RegsData)
         {
-            return LoadFromFile(a_Path, a_RegsData);
+            return LoadFromFile(a_Path, a_RegsData.FindAll(x => x.m_ManagerId == a_ManagerId));
         }
     }
 }

@@ -62,10 +62,10 @@ namespace BelmeZa
         /// <summary>
         /// These stay null unless ShowTotalMemoryUsage was set when Initialize() ran.
         /// </summary>
-        private int? mMonoUsedSize;
-        private int? mMonoHeapSize;
-        private int? mTotalAllocatedMemory;
-        private int? mTotalReservedMemory;
+        private long? mMonoUsedSize;
+        private long? mMonoHeapSize;
+        private long? mTotalAllocatedMemory;
+        private long? mTotalReservedMemory;
 
         #endregion
 
@@ -110,7 +110,7 @@ namespace BelmeZa
         /// Gets or sets the current used size (in bytes) of the Mono heap memory. See the
         /// UnityEngine.Profiler.GetMonoUsedSize() method for more information.
         /// </summary>
-        public int? MonoUsedSize
+        public long? MonoUsedSize
         {
             get { Initialize(); return mMonoUsedSize; }
             internal set { mMonoUsedSize = value; }
@@ -120,7 +120,7 @@ namespace BelmeZa
         /// Gets or sets the current size (in bytes) of the Mono heap memory reserved by the runtime.
         /// See the UnityEngine.Profiler.GetMonoHeapSize() method for more information.
         /// </summary>
-        public int? MonoHeapSize
+        public long? MonoHeapSize
         {
             get { Initialize(); return mMonoHeapSize; }
             internal set { mMonoHeapSize = value; }
@@ -130,7 +130,7 @@ namespace BelmeZa
         /// Gets or sets the total memory (in bytes) reserved by the engine.
         /// See the Profiler.GetTotalReservedMemory() method for more information.
         /// </summary>
-        public int? TotalReservedMemory
+        public long? TotalReservedMemory
         {
             get { Initialize(); return mTotalReservedMemory; }
             internal set { mTotalReservedMemory = value; }
@@ -140,7 +140,7 @@ namespace BelmeZa
         /// Gets or sets the total memory (in bytes) allocated by the engine.
         /// See the Profiler.GetTotalAllocatedMemory() method for more information.
         /// </summary>
-        public int? TotalAllocatedMemory
+        public long? TotalAllocatedMemory
         {
             get { Initialize(); return mTotalAllocatedMemory; }
             internal set { mTotalAllocatedMemory = value; }
@@ -258,12 +258,11 @@ namespace BelmeZa
 
                 if (mFlags.HasAllFlags(SnapshotFlags.ShowTotalMemoryUsage))
                 {
-                    // The profiler values are long. Convert.ToInt32 throws OverflowException above
-                    // about 2 GiB, and the catch below then marks the snapshot uninitialized.
-                    mMonoUsedSize = Convert.ToInt32(Profiler.GetMonoUsedSize());
-                    mMonoHeapSize = Convert.ToInt32(Profiler.GetMonoHeapSize());
-                    mTotalAllocatedMemory = Convert.ToInt32(Profiler.GetTotalAllocatedMemory());
-                    mTotalReservedMemory = Convert.ToInt32(Profiler.GetTotalReservedMemory());
+                    // The profiler values are unsigned and may pass 2 GiB, so they are kept as long.
+                    mMonoUsedSize = Convert.ToInt64(Profiler.GetMonoUsedSize());
+                    mMonoHeapSize = Convert.ToInt64(Profiler.GetMonoHeapSize());
+                    mTotalAllocatedMemory = Convert.ToInt64(Profiler.GetTotalAllocatedMemory());
+                    mTotalReservedMemory = Convert.ToInt64(Profiler.GetTotalReservedMemory());
                 }
 
                 // Set last so that any exception above leaves the snapshot retryable.
@@ -278,8 +277,7 @@ namespace BelmeZa
 
         public override string ToString()
         {
-            // If Initialize() failed, mRwClassDetailsList may be null and the loop below will
-            // throw.
+            // If Initialize() failed, mRwClassDetailsList may be null; no class is listed then.
             Initialize();
 
             StringBuilder builder = new StringBuilder();
@@ -304,7 +302,7 @@ namespace BelmeZa
                 builder.AppendLine();
             }
 
-            foreach (ClassDetails classDetails in mRwClassDetailsList)
+            foreach (ClassDetails classDetails in mRwClassDetailsList ?? new List<ClassDetails>())
             {
                 builder.Append(classDetails.ToString());
             }
@@ -367,7 +365,8 @@ namespace BelmeZa
             }
             else
             {
-                builder.AppendFormat("  {0}: {1:N0} instance(s), {2:N0} bytes", this.Type, this.mCount, this.Memory).AppendLine();
+                // Memory is null when per-instance memory was not asked for: no bytes are shown.
+                builder.AppendFormat(this.Memory.HasValue ? "  {0}: {1:N0} instance(s), {2:N0} bytes" : "  {0}: {1:N0} instance(s)", this.Type, this.mCount, this.Memory).AppendLine();
                 foreach (ObjectDetails instance in mRwInstances)
                 {
                     builder.AppendLine(instance.ToString());

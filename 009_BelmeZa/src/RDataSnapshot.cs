@@ -131,9 +131,9 @@ namespace BelmeZa
                 // added.
                 _RDataDetails = new List<RDataDetails>(mFlags.HasAllFlags(SnapshotFlags.ShowInstances) ? rDataInstances.Count : 0);
 
-                // Reset before the loop. mRefCountTotal is not reset, so it relies on Initialize()
-                // running its loop only once per snapshot.
+                // Reset before the loop, so a retry after a failed run counts afresh.
                 mTotalRDataMemory = 0;
+                mRefCountTotal = 0;
                 foreach (KeyValuePair<RData, RDataDictionary.InstanceCount> kvp in rDataInstances)
                 {
                     RData rData = kvp.Key;
@@ -176,9 +176,6 @@ namespace BelmeZa
                 mInitialized = false;
                 LogLog.Error(mDeclaringType, "Exception in Initialize()", e);
             }
-            // This runs after the catch as well, so a failed gather still counts as initialized
-            // and is not retried. The data may then be partial or null.
-            mInitialized = true;
         }
 
         public override string ToString()
@@ -203,9 +200,8 @@ namespace BelmeZa
 
             builder.AppendLine();
 
-            // Null if Initialize() threw before _RDataDetails was assigned, in which case this
-            // loop throws.
-            foreach (RDataDetails rDataDetails in mRwRDataDetailsList)
+            // Null if Initialize() threw before _RDataDetails was assigned: no RData is listed then.
+            foreach (RDataDetails rDataDetails in mRwRDataDetailsList ?? new List<RDataDetails>())
             {
                 builder.AppendLine(rDataDetails.ToString());
             }

@@ -45,9 +45,11 @@ namespace BelmeZa
 		    {
 				if(m_Instance == null)
 				{
-					m_Instance = FindObjectOfType(typeof(ResourcesLoader)) as ResourcesLoader;
-					if(m_Instance != null)
-						m_Instance.Awake();
+					// Awake sets m_Instance and registers the loader; the engine's own Awake after
+					// it then finds the set-up done.
+					ResourcesLoader found = FindObjectOfType(typeof(ResourcesLoader)) as ResourcesLoader;
+					if(found != null)
+						found.Awake();
 				}
                 return m_Instance;
             }
@@ -125,6 +127,11 @@ namespace BelmeZa
 			else if(m_Instance != this)
 			{
 				DestroyImmediate(this.gameObject);
+				return;
+			}
+			else if(m_FileWriter != null)
+			{
+				// already set up, through Instance
 				return;
 			}
 			
@@ -304,7 +311,8 @@ namespace BelmeZa
 		{
 			get
 			{
-				return (float)m_DownloadProgress/(float)m_UpdateSize;
+				// Nothing to download yet: no progress.
+				return m_UpdateSize > 0 ? (float)m_DownloadProgress/(float)m_UpdateSize : 0f;
 			}
 		}
 		
@@ -684,7 +692,8 @@ namespace BelmeZa
 						
 						wwwStreamed.Dispose ();
 					}
-					else
+					// The web player keeps the bundle in its cache and writes no file to check.
+					else if(!Application.isWebPlayer)
 					{
 						if(!FilesUtils.CompareMD5WithFile (aBundleInfo.Value.m_MD5,outputPath)) 
 						{
@@ -1187,6 +1196,7 @@ namespace BelmeZa
 			if(!string.IsNullOrEmpty(www.error))
 			{
 				Debug.LogError("[ResourcesLoader] LoadStreamedLevel : Unable to load the corresponding streamed scene : "+www.error);
+				CloseBundle(m_ResourcesInfos[a_StreamedName]+"_StreamedScene");
 			}
 			else
 			{
