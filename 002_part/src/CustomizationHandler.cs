@@ -112,8 +112,9 @@ public class CustomizationHandler : MonoBehaviour
 		// Set even for the blacksmith, who receives no parts.
 		mDoneAddingParts = true;
         // A new MatCapSetter covers the new parts; it replaces the one of an earlier call.
-        if (GetComponent<MatCapSetter>() != null)
-            Destroy(GetComponent<MatCapSetter>());
+        MatCapSetter mOldMatCap = GetComponent<MatCapSetter>();
+        if (mOldMatCap != null)
+            Destroy(mOldMatCap);
         gameObject.AddComponent<MatCapSetter>();
     }
     public List<GameObject> GetEquippedPartsList()
