@@ -1,4 +1,4 @@
-// Jobs D1-D5: ResourcesLoader on the managers' GameObject (after ProfileManager), against a server
+// ResourcesLoader on the managers' GameObject (after ProfileManager), against a server
 // the test makes in its own folder: a catalogue written with the project's serializer and bundles
 // in the engine stand-in's format (a zip of Resources-form files, IGLOO_CONFIG, a streamed scene).
 using System.Collections.Generic;
@@ -124,7 +124,7 @@ public class AssetBundleTests : EngineTest
     }
 
     [Fact]
-    public void D2_D3_CheckFindsNewBundles_UpdateDownloadsChecksInstallsAndSavesTheCatalogue()
+    public void CheckFindsNewBundles_UpdateDownloadsChecksInstallsAndSavesTheCatalogue()
     {
         ResourcesLoader loader = Boot();
         List<string> events = new List<string>();
@@ -153,7 +153,7 @@ public class AssetBundleTests : EngineTest
     }
 
     [Fact]
-    public void D1_RDataFromItsBundleElseFromResources_LevelFromStreamedSceneElseByName()
+    public void RDataFromItsBundleElseFromResources_LevelFromStreamedSceneElseByName()
     {
         Install();
         Assert.Equal("guid-onua", Onua().GUID);
@@ -173,7 +173,7 @@ public class AssetBundleTests : EngineTest
     }
 
     [Fact]
-    public void D2_D3_ChangedBundleIsReplaced_DroppedBundleAndItsSceneAreDeleted()
+    public void ChangedBundleIsReplaced_DroppedBundleAndItsSceneAreDeleted()
     {
         ResourcesLoader loader = Install();
         AssetBundleSettings settings = Publish(1, 2, Put("Chars/Heroes-2.assetbundle", 2, Heroes("Onua2")));
@@ -183,14 +183,14 @@ public class AssetBundleTests : EngineTest
         Run(loader.UpdateAllBundle());
         Assert.Equal(new[] { HEROES }, loader.m_BundlesInfo.Keys);
         Assert.Equal(2, loader.AssetBundleVersion);
-        // Mend: the dropped bundle's files were looked for under its key, so they stayed.
+        // The dropped bundle's files were once looked for under its key, so they stayed.
         Assert.False(File.Exists(Saved("Levels-1.assetbundle")));
         Assert.False(File.Exists(Saved("Levels-1.unity3d")));
         Assert.True(File.Exists(Saved("Chars_Heroes-2.assetbundle")));
         Assert.Equal("Onua2", Loaded(Onua()).name);
         Assert.Empty(m_Errors);
 
-        // Mend: a second update without a new check looked up the bundle the first one removed.
+        // A second update without a new check once looked up the bundle the first one removed.
         int ends = 0;
         ResourcesLoader.OnBundleUpdateEnd += () => ends++;
         Run(loader.UpdateAllBundle());
@@ -202,7 +202,7 @@ public class AssetBundleTests : EngineTest
     }
 
     [Fact]
-    public void D2_DamagedInstalledBundleIsFetchedAgain_OnlyIncludedBundlesAreFetched()
+    public void DamagedInstalledBundleIsFetchedAgain_OnlyIncludedBundlesAreFetched()
     {
         ResourcesLoader loader = Install();
         AssetBundleSettings settings = PublishFirst();
@@ -219,7 +219,7 @@ public class AssetBundleTests : EngineTest
     }
 
     [Fact]
-    public void D2_CatalogueForANewerAppIsRefused_DefaultSettingsWithoutServerFailToDownload()
+    public void CatalogueForANewerAppIsRefused_DefaultSettingsWithoutServerFailToDownload()
     {
         ResourcesLoader loader = Boot();
         int checks = 0;
@@ -238,7 +238,7 @@ public class AssetBundleTests : EngineTest
     }
 
     [Fact]
-    public void D3_FailedDownloadOrWrongMD5IsReported_NothingIsInstalled()
+    public void FailedDownloadOrWrongMD5IsReported_NothingIsInstalled()
     {
         ResourcesLoader loader = Boot();
         AssetBundleSettings settings = PublishFirst();
@@ -259,7 +259,7 @@ public class AssetBundleTests : EngineTest
     }
 
     [Fact]
-    public void D4_AfterRestartTheCatalogueAndMapComeBack_PreLoadRebuildsTheMap()
+    public void AfterRestartTheCatalogueAndMapComeBack_PreLoadRebuildsTheMap()
     {
         Install();
         ResourcesLoader loader = Boot();
@@ -272,7 +272,7 @@ public class AssetBundleTests : EngineTest
         Run(loader.PreLoadAllBundle());
         Assert.Equal(1, loads);
         Assert.True(loader.AssetBundleReady);
-        // Mend: the streamed scene was opened too and reported for having no IGLOO_CONFIG.
+        // The streamed scene was once opened too and reported for having no IGLOO_CONFIG.
         Assert.Empty(m_Errors);
         Run(BelmeZa.Data.LoadLevel(new RData("", "Island", typeof(UnityEngine.Object))));
         Assert.NotNull(GameObject.Find("IslandGround"));
@@ -291,7 +291,7 @@ public class AssetBundleTests : EngineTest
     }
 
     [Fact]
-    public void D5_OpenBundleServesAtOnceUntilClosed_ALoadKeepsItOpenForItsTime()
+    public void OpenBundleServesAtOnceUntilClosed_ALoadKeepsItOpenForItsTime()
     {
         ResourcesLoader loader = Install();
         RData onua = Onua();

@@ -1,4 +1,4 @@
-// Audio (003 AudioManager through 002's CustomAudioManager): jobs A1-A4, the boot scene's manager
+// Audio (AudioManager through CustomAudioManager): the boot scene's manager
 // prefab with its MUSIC and SFX categories and the two banks of Resources/Audio.
 using System;
 using System.Collections.Generic;
@@ -27,7 +27,7 @@ public class AudioTests : EngineTest
     }
 
     [Fact]
-    public void A1_LoadSoundcontroller_SwapsBanksAfterLoadingOrAtOnce()
+    public void LoadSoundcontroller_SwapsBanksAfterLoadingOrAtOnce()
     {
         CustomAudioManager audio = NewManager();
         audio.LoadSoundcontroller(MUSIC, null, true);
@@ -57,7 +57,7 @@ public class AudioTests : EngineTest
     }
 
     [Fact]
-    public void A1_Mend_ADuplicateManagerDestroysItselfWithoutError()
+    public void ADuplicateManagerDestroysItselfWithoutError()
     {
         CustomAudioManager first = NewManager();
         CustomAudioManager second = NewManager();
@@ -68,7 +68,7 @@ public class AudioTests : EngineTest
     }
 
     [Fact]
-    public void A2_AddAndRemoveOneBank()
+    public void AddAndRemoveOneBank()
     {
         CustomAudioManager audio = NewManager();
         RData added = null;
@@ -104,7 +104,7 @@ public class AudioTests : EngineTest
     }
 
     [Fact]
-    public void A2_Mend_ARemovedComponentControllerLeavesItsCategory()
+    public void ARemovedComponentControllerLeavesItsCategory()
     {
         GameObject go = new GameObject("AudioManager");
         go.SetActive(false);
@@ -124,7 +124,7 @@ public class AudioTests : EngineTest
     }
 
     [Fact]
-    public void A3_SetVolumeCategory_ReachesTheLiveControllersAndTheLaterOnes()
+    public void SetVolumeCategory_ReachesTheLiveControllersAndTheLaterOnes()
     {
         CustomAudioManager audio = NewManager();
         audio.SetVolumeCategory("SFX", 0.5f);
@@ -140,7 +140,7 @@ public class AudioTests : EngineTest
     }
 
     [Fact]
-    public void A4_PlaySFXAndTheMusicOfTheGameState()
+    public void PlaySFXAndTheMusicOfTheGameState()
     {
         ApplicationManager application = new GameObject("ApplicationManager").AddComponent<ApplicationManager>();
         NewManager().LoadSoundcontroller(MUSIC, null, true, SFX);

@@ -1,4 +1,4 @@
-// Hero camera and small behaviours (002): T6's GameCamera, T7. The objects are built from their
+// The hero camera (GameCamera) and small behaviours. The objects are built from their
 // prefab form (the JSON of Resources/ files, inline), frames run through Host.
 using System;
 using System.IO;
@@ -31,7 +31,7 @@ public class BehavioursTests : EngineTest
     }
 
     [Fact]
-    public void T6_GameCamera_FollowsSwitchesViewsShakesAndChangesTarget()
+    public void GameCamera_FollowsSwitchesViewsShakesAndChangesTarget()
     {
         GameObject rig = Spawn(RIG);
         GameCamera cam = rig.GetComponentInChildren<GameCamera>();
@@ -78,7 +78,7 @@ public class BehavioursTests : EngineTest
     }
 
     [Fact]
-    public void T6_Mend_ATargetSetDuringASmoothChangeStays()
+    public void ATargetSetDuringASmoothChangeStays()
     {
         GameCamera cam = Spawn(RIG).GetComponentInChildren<GameCamera>();
         cam.Initialize(At("Hero", Vector3.zero), true);
@@ -92,7 +92,7 @@ public class BehavioursTests : EngineTest
     }
 
     [Fact]
-    public void T7_TextureScrollsAndAnimationStartsAfterItsDelay()
+    public void TextureScrollsAndAnimationStartsAfterItsDelay()
     {
         GameObject fx = Spawn("""
             {"components": [{"type": "Renderer"}, {"type": "AnimateMaterialOffset", "axisSpeed": {"x": 0.5, "y": 0}},
@@ -107,7 +107,7 @@ public class BehavioursTests : EngineTest
     }
 
     [Fact]
-    public void T7_ColourAndVertexAlphaFollowTheirGradients()
+    public void ColourAndVertexAlphaFollowTheirGradients()
     {
         const string GRADIENT = """
             {"colorKeys": [{"color": {"r": 1, "g": 0, "b": 0, "a": 1}, "time": 0}, {"color": {"r": 0, "g": 0, "b": 1, "a": 1}, "time": 1}],
@@ -137,7 +137,7 @@ public class BehavioursTests : EngineTest
     }
 
     [Fact]
-    public void T7_EditorHelpers_GizmoSphereAndHiddenVPaintObject()
+    public void EditorHelpers_GizmoSphereAndHiddenVPaintObject()
     {
         GameObject helpers = Spawn("""
             {"components": [{"type": "VPaintEditorBehaviour"}, {"type": "EditorGuizmo", "m_GizmoColor": {"r": 1, "g": 0, "b": 0, "a": 0}, "m_GizmoAlpha": 0.5}]}
@@ -151,7 +151,7 @@ public class BehavioursTests : EngineTest
     }
 
     [Fact]
-    public void T7_PreloaderData_ListsItsData()
+    public void PreloaderData_ListsItsData()
     {
         PreloaderData preloader = Spawn("""
             {"components": [{"type": "PreloaderData", "m_DataToLoad": [{"RDataGUID": "20ae019cb0c67ecd28c2335542f60b1e"}]}]}
@@ -162,7 +162,7 @@ public class BehavioursTests : EngineTest
     }
 
     [Fact]
-    public void T7_NativeFunctions_AnswerFromTheDevice()
+    public void NativeFunctions_AnswerFromTheDevice()
     {
         foreach (string field in new[] { "bundle", "app" })
             typeof(NativeFunctions).GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, string.Empty);

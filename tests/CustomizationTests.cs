@@ -1,4 +1,4 @@
-// Hero customization (002): T6's CustomizationHandler, on the hero prefabs of Resources/Prefabs/Toas,
+// Hero customization: CustomizationHandler, on the hero prefabs of Resources/Prefabs/Toas,
 // dressed from the player data with the part prefabs of Resources/Prefabs/CustomizableParts.
 using System.Linq;
 using BelmeZa;
@@ -39,7 +39,7 @@ public class CustomizationTests : EngineTest
 	}
 
 	[Fact]
-	public void T6_CustomizationHandler_DressesTheHeroFromThePlayerData()
+	public void CustomizationHandler_DressesTheHeroFromThePlayerData()
 	{
 		Equip(ELEMENTS.FIRE, PART.LEFT_LEG, ELEMENTS.JUNGLE);
 		CustomizationHandler hero = Hero(HEROES.TAHU_FIRE);
@@ -67,7 +67,7 @@ public class CustomizationTests : EngineTest
 	}
 
 	[Fact]
-	public void T6_CustomizationHandler_SwapsOnePartLiveWithTheSmokePuff()
+	public void CustomizationHandler_SwapsOnePartLiveWithTheSmokePuff()
 	{
 		CustomizationHandler hero = Hero(HEROES.KOPAKA_ICE);
 		GameObject old = Part(hero, "HighArm_L");
@@ -82,7 +82,7 @@ public class CustomizationTests : EngineTest
 		Assert.Equal("Master_Stone_HighArm_L_Ice(Clone)", part.name);
 		Assert.True(old == null);
 		Assert.True(part.transform.localPosition == Vector3.zero);
-		// Mend: the swapped part joins the player layer and the parts list, as a dressed one does.
+		// The swapped part joins the player layer and the parts list, as a dressed one does.
 		Assert.Equal(LayerConstants.PLAYER, part.layer);
 		Assert.Contains(part, hero.GetEquippedPartsList());
 		Assert.DoesNotContain(old, hero.GetEquippedPartsList());

@@ -1,4 +1,4 @@
-// Game screens and managers (002): the hero selector and its background, the popups,
+// Game screens and managers: the hero selector and its background, the popups,
 // ApplicationManager, NGUIRetinaManager and the player data, joined as the boot scene joins them;
 // buttons are pressed through UICamera.Click.
 using System;
@@ -69,7 +69,7 @@ public class GameScreensTests : EngineTest
 	}
 
 	[Fact]
-	public void G1_HeroSelector_BrowsingWrapsAndKeepsEachHerosEdition()
+	public void HeroSelector_BrowsingWrapsAndKeepsEachHerosEdition()
 	{
 		m_Profile.SetCurrentHero(HEROES.KOPAKA_ICE_SPECIAL);
 		m_Profile.m_UnlockedPieces.AddRange(new[] { 3, 12, 40 });
@@ -100,7 +100,7 @@ public class GameScreensTests : EngineTest
 	}
 
 	[Fact]
-	public void G1_TrophiesUnlockPathAndTheCompletionPopupFollowThePlayerData()
+	public void TrophiesUnlockPathAndTheCompletionPopupFollowThePlayerData()
 	{
 		m_Profile.SetCurrentHero(HEROES.EKIMU_BLACKSMITH);
 		m_Profile.GetBossKillInfo(HEROES.ONUA_EARTH).SetKill(Boss.SkullSlicer);
@@ -136,7 +136,7 @@ public class GameScreensTests : EngineTest
 	}
 
 	[Fact]
-	public void G1_DescriptionShowsTheLocalizedTextAndIsRefusedInTransition()
+	public void DescriptionShowsTheLocalizedTextAndIsRefusedInTransition()
 	{
 		m_Profile.SetCurrentHero(HEROES.GALI_WATER);
 		HeroSelector2 selector = Selector();
@@ -162,9 +162,9 @@ public class GameScreensTests : EngineTest
 	}
 
 	[Fact]
-	public void G1_ConfirmOpensTheHerosMapOrTheRegion_CustomizationOpensOnTheHud()
+	public void ConfirmOpensTheHerosMapOrTheRegion_CustomizationOpensOnTheHud()
 	{
-		// Mends: the selector is hidden through the ScreenManager, and the map is its own mapping.
+		// The selector is hidden through the ScreenManager, and the map is its own mapping.
 		m_Profile.SetCurrentHero(HEROES.POHATU_STONE);
 		Selector();
 		Press("Description");
@@ -192,7 +192,7 @@ public class GameScreensTests : EngineTest
 	}
 
 	[Fact]
-	public void G2_TheBackgroundCrossFadesToTheHerosElement()
+	public void TheBackgroundCrossFadesToTheHerosElement()
 	{
 		HeroSelectorBackground background = (HeroSelectorBackground)Show(R(SCREEN.HERO_SELECTOR_BACKGROUND));
 		UISprite first = background.m_Background1, second = background.m_Background2;
@@ -209,7 +209,7 @@ public class GameScreensTests : EngineTest
 		Host.RunFrames(60);
 		Assert.Equal(new[] { 0f, 1f }, new[] { first.alpha, second.alpha });
 
-		// Mend: SwapBackground shows that element's background as a hero change does.
+		// SwapBackground shows that element's background as a hero change does.
 		background.SwapBackground(ELEMENTS.WATER);
 		Assert.Equal("Ice_Background", first.spriteName);
 		Assert.Equal("Water_Background", second.spriteName);
@@ -222,7 +222,7 @@ public class GameScreensTests : EngineTest
 	}
 
 	[Fact]
-	public void G3_PopupsShowTheirMessageAndAnswerTheCallback()
+	public void PopupsShowTheirMessageAndAnswerTheCallback()
 	{
 		// A message wins over the completion keys left on ApplicationManager.
 		ApplicationManager.Instance.m_FinalPopupTitle = "campaign_title";
@@ -249,7 +249,7 @@ public class GameScreensTests : EngineTest
 	}
 
 	[Fact]
-	public void G4_ApplicationManagerPlaysTheStatesMusic_ClassifiesTheDevice_AndOutlivesLevels()
+	public void ApplicationManagerPlaysTheStatesMusic_ClassifiesTheDevice_AndOutlivesLevels()
 	{
 		ApplicationManager application = ApplicationManager.Instance;
 		CustomAudioManager audio = ((GameObject)Object.Instantiate(Resources.Load("Audio/AudioManager"))).GetComponent<CustomAudioManager>();
@@ -275,7 +275,7 @@ public class GameScreensTests : EngineTest
 	}
 
 	[Fact]
-	public void G4_NGUIRetinaManagerPicksTheDefinitionForTheScreenSize()
+	public void NGUIRetinaManagerPicksTheDefinitionForTheScreenSize()
 	{
 		Screen.SetResolution(480, 320, true);
 		NGUIRetinaManager retina = new GameObject("Retina").AddComponent<NGUIRetinaManager>();
@@ -306,7 +306,7 @@ public class GameScreensTests : EngineTest
 	}
 
 	[Fact]
-	public void G5_PlayerDataIsKeptPerProfileAndAcrossARestart()
+	public void PlayerDataIsKeptPerProfileAndAcrossARestart()
 	{
 		Assert.Equal(ELEMENTS.ICE, m_Profile.GetHeroElement(HEROES.KOPAKA_ICE_SPECIAL));
 		Assert.Equal(ELEMENTS.BLACKSMITH, m_Profile.GetHeroElement(HEROES.EKIMU_BLACKSMITH));

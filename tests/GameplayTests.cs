@@ -1,6 +1,6 @@
-// Game play (002): T4's enemies, gate, boss bar, protector and banner on the managers' GameObject
+// Game play: the enemies, gate, boss bar, protector and banner on the managers' GameObject
 // (PoolManager, CustomAudioManager with the SFX bank, FXManager with its mapper asset), prefabs from
-// Resources/, frames run through Host; T5's effect mapper, loot and helpers.
+// Resources/, frames run through Host; the effect mapper, loot and helpers.
 using System;
 using System.Collections.Generic;
 using BelmeZa;
@@ -40,7 +40,7 @@ public class GameplayTests : EngineTest
 	}
 
 	[Fact]
-	public void T4_EnemySpawner_PlacesPooledEnemiesAroundItWithSmokeAndSound()
+	public void EnemySpawner_PlacesPooledEnemiesAroundItWithSmokeAndSound()
 	{
 		EnemySpawner spawner = ((GameObject)Object.Instantiate(Resources.Load("Prefabs/Enemies/EnemySpawner"), new Vector3(10, 0, 5), Quaternion.identity)).GetComponent<EnemySpawner>();
 		Transform smoke = spawner.transform.Find("SmokePoof");
@@ -75,7 +75,7 @@ public class GameplayTests : EngineTest
 	}
 
 	[Fact]
-	public void T4_WaveEntry_AmountFallsInRangeMaxIncluded()
+	public void WaveEntry_AmountFallsInRangeMaxIncluded()
 	{
 		EnemySpawnerUtil.WaveEntry wave = new EnemySpawnerUtil.WaveEntry { AmountRange = new IntRange { Min = 2, Max = 4 }, EnemyRData = SKULL };
 		Random.seed = 11;
@@ -89,7 +89,7 @@ public class GameplayTests : EngineTest
 	}
 
 	[Fact]
-	public void T4_SkullWarriorUtil_KeepsAndGivesBackEffectsPerEnemy()
+	public void SkullWarriorUtil_KeepsAndGivesBackEffectsPerEnemy()
 	{
 		Func<PlayingFX> play = () => FXManager.Instance.PlaySpiderFX(FXManager.ESpiderFX.PROTECTOR_FX, Vector3.zero, Vector3.forward, 0f, false);
 		PlayingFX first = play(), second = play(), third = play();
@@ -113,7 +113,7 @@ public class GameplayTests : EngineTest
 	}
 
 	[Fact]
-	public void T4_GateStayClosedTrigger_ClosesTheGateOnceTheArenaIsClear()
+	public void GateStayClosedTrigger_ClosesTheGateOnceTheArenaIsClear()
 	{
 		ArenaGate gate = new GameObject("Gate").AddComponent<ArenaGate>();
 		GameObject trigger = new GameObject("StayClosed", typeof(Collider), typeof(GateStayClosedTrigger));
@@ -141,7 +141,7 @@ public class GameplayTests : EngineTest
 	}
 
 	[Fact]
-	public void T4_BossHealthBar_LocksOnShieldUpAndShowsTheEnemyCount()
+	public void BossHealthBar_LocksOnShieldUpAndShowsTheEnemyCount()
 	{
 		GameObject bar = new GameObject("BossBar", typeof(Animator), typeof(BossHealthBar));
 		UILabel label = new GameObject("Count").AddComponent<UILabel>();
@@ -168,7 +168,7 @@ public class GameplayTests : EngineTest
 	}
 
 	[Fact]
-	public void T4_ProtectorController_DamagesThenStunsTheEnemiesNearIt()
+	public void ProtectorController_DamagesThenStunsTheEnemiesNearIt()
 	{
 		SkullWarriorBase near = Enemy(new Vector3(5, 0, 0)), far = Enemy(new Vector3(150, 0, 0));
 		GameObject hero = new GameObject("Hero", typeof(Collider), typeof(BaseAttackableObject)) { layer = LayerConstants.PLAYER };
@@ -199,7 +199,7 @@ public class GameplayTests : EngineTest
 	}
 
 	[Fact]
-	public void T4_AttackCommandData_Destroy_ReleasesTheTarget()
+	public void AttackCommandData_Destroy_ReleasesTheTarget()
 	{
 		SkullWarriorBase target = Enemy(Vector3.zero);
 		target.IsTargeted = true;
@@ -214,7 +214,7 @@ public class GameplayTests : EngineTest
 	}
 
 	[Fact]
-	public void T4_EndWaveFeedback_SlidesInUnscaledThenHides()
+	public void EndWaveFeedback_SlidesInUnscaledThenHides()
 	{
 		EndWaveFeedback banner = new GameObject("EndWave").AddComponent<EndWaveFeedback>();
 		banner.gameObject.SetActive(false);
@@ -240,7 +240,7 @@ public class GameplayTests : EngineTest
 	}
 
 	[Fact]
-	public void T5_FXEnumToRDataMapper_FindsHeroAndSpiderEffects()
+	public void FXEnumToRDataMapper_FindsHeroAndSpiderEffects()
 	{
 		FXEnumToRDataMapper mapper = Resources.Load<FXEnumToRDataMapper>("Configs/FXEnumToRDataMapper");
 		RData fire = mapper.GetHeroFXRData(FXManager.EHeroFX.NORMAL_HIT, HEROES.TAHU_FIRE);
@@ -252,7 +252,7 @@ public class GameplayTests : EngineTest
 	}
 
 	[Fact]
-	public void T5_LootUtil_PicksInRangeAndWidensWithTheCombo()
+	public void LootUtil_PicksInRangeAndWidensWithTheCombo()
 	{
 		List<LootManager.DropTableEntry> table = new List<LootManager.DropTableEntry>();
 		Assert.Null(table.GetOneInRange(new LootManager.DropTableRange()));
@@ -272,7 +272,7 @@ public class GameplayTests : EngineTest
 	}
 
 	[Fact]
-	public void T5_FunctionUtil_RangesFlagsAndZeroY()
+	public void FunctionUtil_RangesFlagsAndZeroY()
 	{
 		FloatRange range = new FloatRange { Min = 5, Max = 10 };
 		Assert.True(5f.IsInRange(range) && 10f.IsInRange(range));
@@ -287,7 +287,7 @@ public class GameplayTests : EngineTest
 	}
 
 	[Fact]
-	public void T5_LegoExtension_GameEnumsHelpers_BossKillHeroInfo()
+	public void LegoExtension_GameEnumsHelpers_BossKillHeroInfo()
 	{
 		Assert.Equal("Master_Ice_Exclusive", HEROES.KOPAKA_ICE_SPECIAL.Prepend());
 		Assert.Equal("Master_Jungle", HEROES.LEWA_JUNGLE.Prepend());

@@ -1,4 +1,4 @@
-// L1-L4 and B1: the project's Debug through log4net to the console, its configuration, named
+// The project's Debug through log4net to the console, its configuration, named
 // loggers, level conversion, and UnityBehaviour's cached shortcuts.
 using System;
 using BelmeZa;

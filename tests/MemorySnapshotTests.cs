@@ -1,4 +1,4 @@
-// Jobs M1-M3: memory snapshots of live engine objects and of the RData cache, and their CSV through
+// Memory snapshots of live engine objects and of the RData cache, and their CSV through
 // log4net's renderers, registered by Resources/Configs/UnityEditorConfigurator.
 using System;
 using System.Collections.Generic;

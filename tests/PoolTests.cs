@@ -1,4 +1,4 @@
-// Jobs P1-P4: PoolManager on the managers' GameObject, filled from the enemy prefab's RData.
+// PoolManager on the managers' GameObject, filled from the enemy prefab's RData.
 using BelmeZa;
 using UnityEngine;
 using Xunit;
@@ -29,7 +29,7 @@ public class PoolTests : EngineTest
     }
 
     [Fact]
-    public void P1_AddPrefabToPool_PreloadsInactiveCopies()
+    public void AddPrefabToPool_PreloadsInactiveCopies()
     {
         string loaded = null;
         m_Pool.AddPrefabToPool(Enemy(), a_Name => loaded = a_Name, 3);
@@ -89,7 +89,7 @@ public class PoolTests : EngineTest
     }
 
     [Fact]
-    public void P2_GetObjectForType_PlacesActivatesAndGrows()
+    public void GetObjectForType_PlacesActivatesAndGrows()
     {
         Fill(2);
         Quaternion yaw = Quaternion.Euler(0, 90, 0);
@@ -143,7 +143,7 @@ public class PoolTests : EngineTest
     }
 
     [Fact]
-    public void P3_PoolObject_ParksCopyForReuse()
+    public void PoolObject_ParksCopyForReuse()
     {
         Fill(1);
         GameObject copy = m_Pool.GetObjectForType(NAME, new Vector3(5, 0, 0), new Vector3(3, 3, 3), Quaternion.identity);
@@ -163,7 +163,7 @@ public class PoolTests : EngineTest
     }
 
     [Fact]
-    public void P4_RemovePrefabFromPool_DestroysCopiesOnLastRequest()
+    public void RemovePrefabFromPool_DestroysCopiesOnLastRequest()
     {
         Fill(2);
         m_Pool.AddPrefabToPool(Enemy());

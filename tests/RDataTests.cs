@@ -1,4 +1,4 @@
-// R1-R7: resource references by GUID, path and enum, resolved at once or loaded with a count,
+// Resource references by GUID, path and enum, resolved at once or loaded with a count,
 // through the default or a registered loader, levels, run-time GUIDs and the binary form.
 using System.Collections;
 using System.IO;

@@ -1,4 +1,4 @@
-// Jobs V1-V4: ProfileManager on the managers' GameObject and the two save methods, on real files
+// ProfileManager on the managers' GameObject and the two save methods, on real files
 // under the test's persistentDataPath. A restart is a reset engine and fresh save-system statics,
 // as a new run of the program has.
 using System.Collections.Generic;
@@ -42,7 +42,7 @@ public class SaveTests : EngineTest
     }
 
     [Fact]
-    public void V1_BootResetsWithoutFile_ThenReadsItsEncryptedFileAfterRestart()
+    public void BootResetsWithoutFile_ThenReadsItsEncryptedFileAfterRestart()
     {
         ProfileManager pm = Boot();
         Assert.Same(pm, ProfileManager.Instance);
@@ -60,7 +60,7 @@ public class SaveTests : EngineTest
     }
 
     [Fact]
-    public void V1_DamagedFileIsResetToDefaults_PartialSaveRefusesIt_FullSaveRepairsIt()
+    public void DamagedFileIsResetToDefaults_PartialSaveRefusesIt_FullSaveRepairsIt()
     {
         ProfileManager pm = Boot();
         pm.SelectProfile("Alice");
@@ -73,7 +73,7 @@ public class SaveTests : EngineTest
         Assert.Empty(pm.GetProfiles);
         Assert.True(Logged("Some data can't be read in file : BaseGlobalFile_Ad"));
 
-        // Mend: the partial save decrypted outside any try, so a damaged file threw out of it.
+        // The partial save once decrypted outside any try, so a damaged file threw out of it.
         Assert.False(ProfileManager.InstanceAdvanced.SavePartialFile("/", "BaseGlobalFile", "ProfileManager", false));
         Assert.Equal(bytes, File.ReadAllBytes(GlobalFile));
 
@@ -82,7 +82,7 @@ public class SaveTests : EngineTest
     }
 
     [Fact]
-    public void V2_TwoManagersShareAnEncryptedFile_FullAndPartialSaveLoadReset()
+    public void TwoManagersShareAnEncryptedFile_FullAndPartialSaveLoadReset()
     {
         Boot();
         SaveMethodAdvanced adv = ProfileManager.InstanceAdvanced;
@@ -117,7 +117,7 @@ public class SaveTests : EngineTest
     }
 
     [Fact]
-    public void V2_UnregisterByInfo_StopsThatManagersSaves()
+    public void UnregisterByInfo_StopsThatManagersSaves()
     {
         Boot();
         SaveMethodAdvanced adv = ProfileManager.InstanceAdvanced;
@@ -126,27 +126,27 @@ public class SaveTests : EngineTest
         adv.Register(info);
         adv.Register(b.Info("Shared", "/", "B", false));
 
-        // Mend: Unregister(info) added the "_Ad" suffix a second time, so nothing was removed.
+        // Unregister(info) once added the "_Ad" suffix a second time, so nothing was removed.
         adv.Unregister(info);
         Assert.True(adv.SaveDataToFile("/", "Shared", false));
         Assert.Equal(new[] { 0, 1 }, new[] { a.m_Saves, b.m_Saves });
     }
 
     [Fact]
-    public void V2_SaveKeepsThePreviousSaveAsBackup()
+    public void SaveKeepsThePreviousSaveAsBackup()
     {
         ProfileManager pm = Boot();
         pm.SaveDataManager();
         byte[] first = File.ReadAllBytes(GlobalFile);
 
-        // Mend: the backup was refreshed only when one already existed, so none was ever made.
+        // The backup was once refreshed only when one already existed, so none was ever made.
         pm.SelectProfile("Alice");
         Assert.Equal(first, File.ReadAllBytes(Path.Combine(m_DataPath, "BaseGlobalFile_AdCopySave.svg")));
         Assert.NotEqual(first, File.ReadAllBytes(GlobalFile));
     }
 
     [Fact]
-    public void V2_V3_GlobalAndProfileFiles_QuickAndAdvanced_FollowTheSelectedProfile()
+    public void GlobalAndProfileFiles_QuickAndAdvanced_FollowTheSelectedProfile()
     {
         ProfileManager pm = Boot();
         Counter progress = new Counter(), options = new Counter(), stats = new Counter();
@@ -180,7 +180,7 @@ public class SaveTests : EngineTest
     }
 
     [Fact]
-    public void V3_ProfilesCreatedListedAfterRestartAndDestroyed()
+    public void ProfilesCreatedListedAfterRestartAndDestroyed()
     {
         ProfileManager pm = Boot();
         Counter progress = new Counter();
@@ -203,7 +203,7 @@ public class SaveTests : EngineTest
     }
 
     [Fact]
-    public void V3_ProfileListFindsTheProfilesFolders()
+    public void ProfileListFindsTheProfilesFolders()
     {
         ProfileManager pm = Boot();
         Counter progress = new Counter();
@@ -211,13 +211,13 @@ public class SaveTests : EngineTest
         pm.SelectProfile("Alice");
         Assert.True(ProfileManager.InstanceAdvanced.SaveUserFiles());
 
-        // Mend: the list scanned persistentDataPath + "@CurUser", not the folder profiles are saved in.
+        // The list once scanned persistentDataPath + "@CurUser", not the folder profiles are saved in.
         pm.ResetProfiles();
         Assert.Equal(new[] { "Alice" }, pm.GetProfiles);
     }
 
     [Fact]
-    public void V4_WebPlayerBackendStoresInPlayerPrefs()
+    public void WebPlayerBackendStoresInPlayerPrefs()
     {
         ProfileManager pm = Boot();
         pm.SetReadWriteMethods(new ReadWriteDataWebPlayer());

@@ -1,4 +1,4 @@
-// Screens (001 with NGUIScreenManager): the manager as the boot scene holds it, screens from
+// Screens (ScreenManager with NGUIScreenManager): the manager as the boot scene holds it, screens from
 // Resources/Screens, frames run through Host.
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// State machines and animation playback (002): StateMachineAnimation with its StateAnime states,
+// State machines and animation playback: StateMachineAnimation with its StateAnime states,
 // StateMachine, TokenStateMachine and AllalorAnimation, from the prefabs in Resources/Prefabs/Demos.
 using System.Collections.Generic;
 using System.Linq;
