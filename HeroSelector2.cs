@@ -356,7 +356,7 @@ public class HeroSelector2 : UIScreen
         Vector3 pos = Camera.main.transform.localPosition;
         // Shifts the main camera by 4.5 / 2 = 2.25 units. OnDescriptionCloseClicked and
         // OnHeroSelected add the same amount back, so the open and close shifts must stay paired.
-        pos.x -= (float)4.5 / (float)2;
+        pos.x -= 4.5f / 2;
         Camera.main.transform.localPosition = pos;
 
         m_IsDescriptionOpen = true;
@@ -373,7 +373,7 @@ public class HeroSelector2 : UIScreen
     public void OnDescriptionCloseClicked()
     {
         Vector3 pos = Camera.main.transform.localPosition;
-        pos.x += (float)4.5 / (float)2;
+        pos.x += 4.5f / 2;
         Camera.main.transform.localPosition = pos;
 
         m_IsDescriptionOpen = false;
@@ -391,7 +391,7 @@ public class HeroSelector2 : UIScreen
         if (m_IsDescriptionOpen)
         {
             Vector3 pos = Camera.main.transform.localPosition;
-            pos.x += (float)4.5 / (float)2;
+            pos.x += 4.5f / 2;
             Camera.main.transform.localPosition = pos;
         }
 

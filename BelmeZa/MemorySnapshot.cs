@@ -259,10 +259,10 @@ namespace BelmeZa
                 if (mFlags.HasAllFlags(SnapshotFlags.ShowTotalMemoryUsage))
                 {
                     // The profiler values are unsigned and may pass 2 GiB, so they are kept as long.
-                    mMonoUsedSize = Convert.ToInt64(Profiler.GetMonoUsedSize());
-                    mMonoHeapSize = Convert.ToInt64(Profiler.GetMonoHeapSize());
-                    mTotalAllocatedMemory = Convert.ToInt64(Profiler.GetTotalAllocatedMemory());
-                    mTotalReservedMemory = Convert.ToInt64(Profiler.GetTotalReservedMemory());
+                    mMonoUsedSize = Profiler.GetMonoUsedSize();
+                    mMonoHeapSize = Profiler.GetMonoHeapSize();
+                    mTotalAllocatedMemory = Profiler.GetTotalAllocatedMemory();
+                    mTotalReservedMemory = Profiler.GetTotalReservedMemory();
                 }
 
                 // Set last so that any exception above leaves the snapshot retryable.

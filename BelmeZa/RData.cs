@@ -105,8 +105,7 @@ namespace BelmeZa
             if ( s_DataLoader == null )
                 return LoadLevel_Default( a_Data );
 
-            Coroutine result = s_DataLoader.GetInstance().StartCoroutineAdvanced( s_DataLoader.LoadLevel( a_Data ) );
-            return result;
+            return s_DataLoader.GetInstance().StartCoroutineAdvanced( s_DataLoader.LoadLevel( a_Data ) );
         }
 
         /// <summary>
@@ -158,7 +157,7 @@ namespace BelmeZa
         static void CreateDefaultLoader() {
             GameObject temp = new GameObject( "BaseLoader" );
 
-            Object.DontDestroyOnLoad( (Object)temp );
+            Object.DontDestroyOnLoad( temp );
             temp.hideFlags = HideFlags.HideInHierarchy | HideFlags.DontSaveInEditor | HideFlags.NotEditable;
 
             s_TempLoader = temp.AddComponent<BaseLoader>();

@@ -47,19 +47,17 @@ namespace BelmeZa
 		/// <param name="a_InfoRegistration">Manager 's callback association.</param>
 		public void Register(RegisteredDataFile a_InfoRegistration)
 		{
-			// Same object as the argument, not a copy: the caller's m_File gains the suffix too.
-			RegisteredDataFile nameFile = a_InfoRegistration;
-			// Registering the same object twice would append the suffix twice and build a
-			// different key.
-			nameFile.m_File += m_SuffixeAdvanced;
+			// The caller's m_File gains the suffix too. Registering the same object twice would
+			// append the suffix twice and build a different key.
+			a_InfoRegistration.m_File += m_SuffixeAdvanced;
 			
 			if (a_InfoRegistration.m_UserFolder)
 			{
-				RegisterDic(m_DicDatasUser, nameFile);
+				RegisterDic(m_DicDatasUser, a_InfoRegistration);
 			}
 			else
 			{
-				RegisterDic(m_DicDatasGlobal, nameFile);
+				RegisterDic(m_DicDatasGlobal, a_InfoRegistration);
 			}
 		}
 		#endregion

@@ -40,7 +40,7 @@ namespace BelmeZa
 			}
 			else
 			{
-				StringBuilder s = new StringBuilder(aStr.Remove((int)mMaxLength));
+				StringBuilder s = new StringBuilder(aStr.Remove(mMaxLength));
 				s.AppendLine().AppendFormat("(This message was too long and was trucated at {0:N0} characters.)",
 					mMaxLength).AppendLine();
 				return s.ToString();

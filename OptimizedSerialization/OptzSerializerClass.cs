@@ -19,8 +19,7 @@ namespace OptimizedSerialization
             {
                 return;
             }
-            T value = new T();
-            a_Value = (T)value.ReadBinary(a_Reader);
+            a_Value = (T)new T().ReadBinary(a_Reader);
         }
 
         public static void Write(BinaryWriter a_Writer, T a_Value)

@@ -1,4 +1,4 @@
-// The namespace AllalorTools.Collections: 001 ScreenManager imports it but uses nothing from it,
+// The namespace AllalorTools.Collections: ScreenManager imports it but uses nothing from it,
 // and a using directive needs the namespace to exist, so this empty type declares it.
 namespace AllalorTools.Collections
 {
