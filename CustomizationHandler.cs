@@ -290,13 +290,13 @@ public class CustomizationHandler : MonoBehaviour
             // feet only the last anchor keeps the puff.
             if ( aSmokePoof != null )
             {
-                var mths = aSmokePoof.transform;
-		        mths.gameObject.SetActive(false);
-                var mths_pos = mParts[i].m_Anchor.position;
+                var mSmokePoof = aSmokePoof.transform;
+		        mSmokePoof.gameObject.SetActive(false);
+                var mSmokePoofPos = mParts[i].m_Anchor.position;
                 // Moves the puff 0.5 units toward negative z, in front of the part.
-                mths_pos.z -= 0.5f;
-		        mths.transform.position = mths_pos;
-		        mths.gameObject.SetActive(true);
+                mSmokePoofPos.z -= 0.5f;
+		        mSmokePoof.transform.position = mSmokePoofPos;
+		        mSmokePoof.gameObject.SetActive(true);
             }
         }
     }

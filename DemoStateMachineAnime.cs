@@ -14,7 +14,7 @@ public class DemoStateMachineAnime : StateMachineAnimation
     /// <summary>
     /// Seconds since the first Update, never reset. The transitions compare it against totals.
     /// </summary>
-    private float m_TimeLeft = 0f;
+    private float m_TimeElapsed = 0f;
 
     private void Awake()
     {
@@ -34,7 +34,7 @@ public class DemoStateMachineAnime : StateMachineAnimation
     {
         // Transitions are tested before this frame's time is added.
         base.Update();
-        m_TimeLeft += Time.deltaTime;
+        m_TimeElapsed += Time.deltaTime;
     }
 
     private void InitialisationStateMachine()
@@ -43,17 +43,17 @@ public class DemoStateMachineAnime : StateMachineAnimation
         // Intro starts after 10 s, Idle after 15 s, and Outro after 16 s in total.
         AddTransitionState(StateDisplay.PreProcess, StateDisplay.Intro, delegate()
         {
-            return m_TimeLeft > 10.0f;
+            return m_TimeElapsed > 10.0f;
         });
 
         AddTransitionState(StateDisplay.Intro, StateDisplay.Idle, delegate()
         {
-            return m_TimeLeft > 15.0f;
+            return m_TimeElapsed > 15.0f;
         });
 
         AddTransitionState(StateDisplay.Idle, StateDisplay.Outro, delegate()
         {
-            return m_TimeLeft > 16.0f;
+            return m_TimeElapsed > 16.0f;
         });
     }
 }

@@ -380,7 +380,7 @@ namespace BelmeZa
             }
         }
 
-        protected virtual void UnloadController(UnityEngine.Object p)
+        protected virtual void UnloadController(UnityEngine.Object a_Object)
         {
         }
         #endregion

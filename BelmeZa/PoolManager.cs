@@ -456,9 +456,9 @@ namespace BelmeZa
 		
 		private void DestroyObjectPool(ObjectPool a_ObjectPool, bool a_IncludedUsedObject)
 		{
-			foreach(GameObject prefab in a_ObjectPool.m_FreePooledObjects)
+			foreach(GameObject pooledObject in a_ObjectPool.m_FreePooledObjects)
 			{
-				Destroy(prefab);
+				Destroy(pooledObject);
 			}
 			
 			a_ObjectPool.m_FreePooledObjects.Clear();
@@ -469,9 +469,9 @@ namespace BelmeZa
 			// If used objects are kept, they stay in the scene and are no longer tracked.
 			if(a_IncludedUsedObject)
 			{
-				foreach(GameObject prefab in a_ObjectPool.m_UsedPooledObjects)
+				foreach(GameObject pooledObject in a_ObjectPool.m_UsedPooledObjects)
 				{
-					Destroy(prefab);
+					Destroy(pooledObject);
 				}
 
 				a_ObjectPool.m_UsedPooledObjects.Clear();

@@ -397,7 +397,7 @@ namespace BelmeZa
 
         protected void WriteFile(string a_Path, Dictionary<string, byte[]> a_DicToSave)
         {
-            using (MemoryStream encryptedMS = new MemoryStream())
+            using (MemoryStream plainStream = new MemoryStream())
             {
                 // File.Create truncates at once, so a failure after this point leaves the main
                 // file empty or partly written.
@@ -405,13 +405,13 @@ namespace BelmeZa
                 {
                     try
                     {
-                        using (BinaryWriter bw = new BinaryWriter(encryptedMS))
+                        using (BinaryWriter bw = new BinaryWriter(plainStream))
                         {
                             OptzSerializer<Dictionary<string, byte[]>, string, byte[]>.Write(bw, a_DicToSave);
                             // Rewind so Encrypt reads the serialized bytes from the start instead
                             // of from the end of the buffer.
-                            encryptedMS.Seek(0, SeekOrigin.Begin);
-                            EncryptData.Encrypt(encryptedMS, m_FStream);
+                            plainStream.Seek(0, SeekOrigin.Begin);
+                            EncryptData.Encrypt(plainStream, m_FStream);
                         }
                     }
                     catch (Exception e)

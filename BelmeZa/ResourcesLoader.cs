@@ -334,22 +334,22 @@ namespace BelmeZa
 			m_ResourcesInfos = new Dictionary<RData, string> ();
 		}
 		
-		private void BundleSave (BinaryWriter obj)
+		private void BundleSave (BinaryWriter a_Writer)
 		{
-			OptzSerializer<int>.Write(obj,m_BundleVersion);
+			OptzSerializer<int>.Write(a_Writer,m_BundleVersion);
 			
-			OptzSerializerClassValue<Dictionary<string, BundleInfos>, string, BundleInfos>.Write(obj, m_BundlesInfo);
-			OptzSerializerClassKey<Dictionary<RData, string>, RData, string>.Write(obj, m_ResourcesInfos);
+			OptzSerializerClassValue<Dictionary<string, BundleInfos>, string, BundleInfos>.Write(a_Writer, m_BundlesInfo);
+			OptzSerializerClassKey<Dictionary<RData, string>, RData, string>.Write(a_Writer, m_ResourcesInfos);
 		}
 		
-		private void BundleLoad (BinaryReader arg1, int arg2)
+		private void BundleLoad (BinaryReader a_Reader, int a_Version)
 		{
-			OptzSerializer<int>.Read(arg1, ref m_BundleVersion);
+			OptzSerializer<int>.Read(a_Reader, ref m_BundleVersion);
 			
 			m_BundlesInfo = new Dictionary<string, BundleInfos>();
-			OptzSerializerClassValue<Dictionary<string, BundleInfos>, string, BundleInfos>.Read(arg1, ref m_BundlesInfo);
+			OptzSerializerClassValue<Dictionary<string, BundleInfos>, string, BundleInfos>.Read(a_Reader, ref m_BundlesInfo);
 			m_ResourcesInfos = new Dictionary<RData, string>();
-			OptzSerializerClassKey<Dictionary<RData, string>, RData, string>.Read(arg1, ref m_ResourcesInfos);
+			OptzSerializerClassKey<Dictionary<RData, string>, RData, string>.Read(a_Reader, ref m_ResourcesInfos);
 			
 			foreach(RData key in m_ResourcesInfos.Keys)
 			{
@@ -460,7 +460,7 @@ namespace BelmeZa
 							m_BundleVersionToUpdate = database.m_BundleVersion;
 		
 							
-							for(int i = 0; i < (int)database.m_AssetBundleInfos.Count;++i)
+							for(int i = 0; i < database.m_AssetBundleInfos.Count;++i)
 							{		
 								BundleInfos aInfo = database.m_AssetBundleInfos[i];
 								
@@ -474,10 +474,10 @@ namespace BelmeZa
 								}
 								keyBuilt.Append(key[key.Length-2]);
 								
-								string needUpdate = keyBuilt.ToString();
+								string bundleKey = keyBuilt.ToString();
 								
 								#if UNITY_IPHONE && !UNITY_EDITOR
-								needUpdate = FileNameHackUtils.iPhoneHackShort(needUpdate);
+								bundleKey = FileNameHackUtils.iPhoneHackShort(bundleKey);
 								#endif
 
 								bool NeedUpload = true;
@@ -488,7 +488,7 @@ namespace BelmeZa
 									
 									for(int k = 0; k < m_CurrentSettings.m_IncludedAssetbundles.Count ; ++k)
 									{
-										if(System.Text.RegularExpressions.Regex.IsMatch(needUpdate,m_CurrentSettings.m_IncludedAssetbundles[k]))
+										if(System.Text.RegularExpressions.Regex.IsMatch(bundleKey,m_CurrentSettings.m_IncludedAssetbundles[k]))
 										{
 										    NeedUpload = true;
 											break;
@@ -500,14 +500,14 @@ namespace BelmeZa
 								// Remove the file from the ones to remove
 								
 								#if UNITY_IPHONE  && !UNITY_EDITOR
-								needUpdate = FileNameHackUtils.iPhoneHackShort(needUpdate);
+								bundleKey = FileNameHackUtils.iPhoneHackShort(bundleKey);
 								#endif
 								
-								m_BundlesInfoToRemove.Remove(needUpdate);
+								m_BundlesInfoToRemove.Remove(bundleKey);
 								
 								if(aInfo.m_LinkedToStreamedScene)
 								{
-									m_BundlesInfoToRemove.Remove(needUpdate+"_StreamedScene");
+									m_BundlesInfoToRemove.Remove(bundleKey+"_StreamedScene");
 								}
 									
 								
@@ -520,11 +520,11 @@ namespace BelmeZa
 									pathForUpdateTest = FileNameHackUtils.iPhoneHack(pathForUpdateTest);
 									#endif
 									
-									if(!m_BundlesInfo.ContainsKey(needUpdate) 			// File does not exist
-								           || m_BundlesInfo[needUpdate].m_Version < aInfo.m_Version	// File exist but do not have the same version
-								           || (m_BundlesInfo[needUpdate].m_Version == aInfo.m_Version && !FilesUtils.CompareMD5WithFile(m_BundlesInfo[needUpdate].m_MD5,pathForUpdateTest)))
+									if(!m_BundlesInfo.ContainsKey(bundleKey) 			// File does not exist
+								           || m_BundlesInfo[bundleKey].m_Version < aInfo.m_Version	// File exist but do not have the same version
+								           || (m_BundlesInfo[bundleKey].m_Version == aInfo.m_Version && !FilesUtils.CompareMD5WithFile(m_BundlesInfo[bundleKey].m_MD5,pathForUpdateTest)))
 									{
-										m_BundlesInfoToUpdate.Add(needUpdate,aInfo);
+										m_BundlesInfoToUpdate.Add(bundleKey,aInfo);
 										m_UpdateSize += aInfo.m_Size;
 										m_UpdateSize += aInfo.m_StreamedSceneSize;
 									}
@@ -598,12 +598,12 @@ namespace BelmeZa
 
 				while(!www.isDone && string.IsNullOrEmpty(www.error))
 				{
-					m_DownloadProgress = Mathf.CeilToInt(initialProgress+((float)www.progress*aBundleInfo.Value.m_Size));
+					m_DownloadProgress = Mathf.CeilToInt(initialProgress+(www.progress*aBundleInfo.Value.m_Size));
 					
 					yield return null;
 				}
 				
-				m_DownloadProgress = initialProgress+ (int)aBundleInfo.Value.m_Size;
+				m_DownloadProgress = initialProgress+ aBundleInfo.Value.m_Size;
 				
 				if(!string.IsNullOrEmpty(www.error))
 				{
@@ -667,12 +667,12 @@ namespace BelmeZa
 						
 						while(!wwwStreamed.isDone)
 						{
-							m_DownloadProgress = Mathf.CeilToInt(initialProgress+((float)wwwStreamed.progress*aBundleInfo.Value.m_StreamedSceneSize));
+							m_DownloadProgress = Mathf.CeilToInt(initialProgress+(wwwStreamed.progress*aBundleInfo.Value.m_StreamedSceneSize));
 							
 							yield return null;
 						}
 						
-						m_DownloadProgress = initialProgress+ (int)aBundleInfo.Value.m_StreamedSceneSize;
+						m_DownloadProgress = initialProgress+ aBundleInfo.Value.m_StreamedSceneSize;
 						
 						if(!string.IsNullOrEmpty(wwwStreamed.error))
 						{

@@ -133,12 +133,12 @@ namespace BelmeZa
 			// Each key is split back into directory and name; for a key "/Options_Qu" the
 			// directory is "/" and GetPath keeps it as "/", giving "/" + "Options_Qu" again for
 			// the lookup.
-			foreach (string a_KVP in m_DicDatasGlobal.Keys)
+			foreach (string key in m_DicDatasGlobal.Keys)
 			{
 				// GetFileNameWithoutExtension drops anything after the last dot, so a registered
 				// name that contains a dot would not rebuild its own key.
-				if (!LoadDataFromFileInternal(GetPath(Path.GetDirectoryName(a_KVP)),
-				                              Path.GetFileNameWithoutExtension(a_KVP), false))
+				if (!LoadDataFromFileInternal(GetPath(Path.GetDirectoryName(key)),
+				                              Path.GetFileNameWithoutExtension(key), false))
 				{
 					// Stops at the first failing file, so later files in the dictionary are not
 					// loaded.
@@ -156,10 +156,10 @@ namespace BelmeZa
 		{
 			// Same key split as for global files; a missing current user makes the first file fail
 			// and stops the loop.
-			foreach (string a_KVP in m_DicDatasUser.Keys)
+			foreach (string key in m_DicDatasUser.Keys)
 			{
-				if (!LoadDataFromFileInternal(GetPath(Path.GetDirectoryName(a_KVP)),
-				                              Path.GetFileNameWithoutExtension(a_KVP), true)) 
+				if (!LoadDataFromFileInternal(GetPath(Path.GetDirectoryName(key)),
+				                              Path.GetFileNameWithoutExtension(key), true)) 
 				{
 					return false;
 				}
@@ -383,10 +383,10 @@ namespace BelmeZa
 		/// </summary>
 		public void ResetGlobalFiles()
 		{
-			foreach (string a_KVP in m_DicDatasGlobal.Keys)
+			foreach (string key in m_DicDatasGlobal.Keys)
 			{
 				// The key itself is passed as the path; it only serves for the warning text.
-				ResetDataFile(a_KVP, m_DicDatasGlobal[a_KVP]);
+				ResetDataFile(key, m_DicDatasGlobal[key]);
 			}
 		}
 		
@@ -398,9 +398,9 @@ namespace BelmeZa
 			// Guarded here too, so calling it directly with no user does nothing.
 			if (!string.IsNullOrEmpty(ProfileManager.Instance.CurrentUser))
 			{
-				foreach (string a_KVP in m_DicDatasUser.Keys)
+				foreach (string key in m_DicDatasUser.Keys)
 				{
-					ResetDataFile(a_KVP, m_DicDatasUser[a_KVP]);
+					ResetDataFile(key, m_DicDatasUser[key]);
 				}
 			}
 		}

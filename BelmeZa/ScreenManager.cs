@@ -217,8 +217,7 @@ using UnityEngine;
 		/// is missing or of another type.
 		/// </summary>
 		public static LayerSettings LoadLayers() {
-			LayerSettings settings = (Resources.Load("Configs/Layers", typeof(LayerSettings))) as LayerSettings;
-			return settings;
+			return Resources.Load("Configs/Layers", typeof(LayerSettings)) as LayerSettings;
 		}
 		
         /// <summary>
@@ -477,20 +476,20 @@ using UnityEngine;
 
             // The current main-layer screen, or null when that layer is empty. When coming from a
             // plain scene, it is replaced by the scene name.
-            RData m_NextScreen = m_CurrentScreens.ContainsKey(m_MainLayer.m_LayerID) && m_CurrentScreens[m_MainLayer.m_LayerID].Count > 0 ? m_CurrentScreens[m_MainLayer.m_LayerID][0].m_RData : null;
+            RData m_CurrentScreen = m_CurrentScreens.ContainsKey(m_MainLayer.m_LayerID) && m_CurrentScreens[m_MainLayer.m_LayerID].Count > 0 ? m_CurrentScreens[m_MainLayer.m_LayerID][0].m_RData : null;
             // History entry: the main-layer screen when screens are in use, otherwise the current
             // scene.
             if (m_IsInScreenSystem) {
                 RegisterToPreviousScreens(m_MainLayer);
             } else {
-                m_NextScreen = new RData("", Application.loadedLevelName, typeof(UnityEngine.Object));
-                RegisterToPreviousLevel(m_NextScreen);
+                m_CurrentScreen = new RData("", Application.loadedLevelName, typeof(UnityEngine.Object));
+                RegisterToPreviousLevel(m_CurrentScreen);
             }
 
             if (loadingScreen != null) {
                 // Shows the loading screen and waits until it reports it is finished before the
                 // old screens are hidden.
-                yield return this.StartCoroutineAdvanced(PlayLoadingScreen(loadingScreen, playTransition, false, m_NextScreen, aLevel));
+                yield return this.StartCoroutineAdvanced(PlayLoadingScreen(loadingScreen, playTransition, false, m_CurrentScreen, aLevel));
             }
             /*                 HIDE                */
             List<Coroutine> routines = new List<Coroutine>();
